@@ -26,6 +26,7 @@ public class AdMobWrapper : IAd
 		rewardBasedVideo.OnAdRewarded += this.HandleRewardBasedVideoRewarded;
 		// Called when the ad is closed.
 		rewardBasedVideo.OnAdClosed += this.HandleRewardBasedVideoClosed;
+		initialized = true;
 	}
 
 	private void HandleRewardBasedVideoClosed(object sender, EventArgs e)

@@ -1,5 +1,4 @@
 using System;
-using GameResources;
 using UnityEngine;
 
 /// <summary>

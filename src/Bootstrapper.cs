@@ -1,5 +1,4 @@
 using UnityEngine;
-using GameResources;
 
 public class Bootstrapper : MonoBehaviour
 {

@@ -32,7 +32,7 @@ public class ConnectionLoadingPanel : MonoBehaviour
         transform.SetAsLastSibling();
     }
 
-    public virtual void Show(float progressBarValue)
+    public virtual void Show(float progressBarValue = 0f)
     {
         if (progressBarImage != null)
         {

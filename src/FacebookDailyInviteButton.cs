@@ -14,5 +14,6 @@ public class FacebookDailyInviteButton : ScheduledRewardButton
         button.interactable = false;
         // The button stays disabled even when the reward is not allowed.
         if (!allowed) return;
+        Save();
     }
 }

@@ -460,7 +460,8 @@ public class GameSettings : MonoBehaviour {
 
     public enum ForcedUnlockMode {
         None,
-        ShareLink
+        ShareLink,
+        RewardedVideo
     }
 
     [Serializable]

@@ -31,6 +31,7 @@ public partial class Gameplay : MonoBehaviour
     public enum ThiefModeState
     {
         Free,
+        Regular = Free,
         Chase
     }
 

@@ -72,6 +72,9 @@ public partial class Gameplay : MonoBehaviour
 	/// </summary>
 	private IEnumerator ChaseCoroutine()
 	{
+		// A pass that ended without yielding would end before StartCoroutine returned, and its
+		// handle would never be cleared.
+		yield return null;
 		FindClosestSirenAndMuteOthers();
 
 		bool policeCanSee = false;
@@ -94,7 +97,7 @@ public partial class Gameplay : MonoBehaviour
 				}
 				if (!policeCanSee)
 				{
-					for (int i = 0; i < barricades.Where(b => b.isShown).Count(); i++)
+					for (int i = 0; i < barricades.Length; i++)
 					{
 						if (barricades[i].Contains(playerCar.transform.position))
 						{
@@ -140,7 +143,7 @@ public partial class Gameplay : MonoBehaviour
 			}
 			if (!isCatching)
 			{
-				for (int i = 0; i < barricades.Where(b => b.isShown).Count(); i++)
+				for (int i = 0; i < barricades.Length; i++)
 				{
 					if (barricades[i].Contains(playerCar.transform.position))
 					{
@@ -201,6 +204,8 @@ public partial class Gameplay : MonoBehaviour
 			police.TurnOnPoliceLights();
 			yield return null;
 		}
+		// Every siren was switched on: the next pass keeps only the nearest one.
+		lastClosestPolice = null;
 
 		ActivateBarricades(true);
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using GameResources;
 
 /// <summary>
 /// Static facade over an IGamesServices backend, created lazily.

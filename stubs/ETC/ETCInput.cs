@@ -1,0 +1,45 @@
+// Stand-in for the touch-controls package's ETCInput: reads an axis or button by name. The host's
+// input (Engine.SetAxis / Engine.SetButton, through UnityEngine.Input) stands for the touches; a
+// name is 0/false while a registered control that owns it has the axis or itself switched off.
+using System.Collections.Generic;
+using UnityEngine;
+
+public class ETCInput : MonoBehaviour
+{
+	static readonly List<ETCBase> controls = new List<ETCBase>();
+
+	internal static void Register(ETCBase control) { if (!controls.Contains(control)) controls.Add(control); }
+	internal static void Unregister(ETCBase control) { controls.Remove(control); }
+
+	static IEnumerable<ETCAxis> Axes(string axisName)
+	{
+		controls.RemoveAll(c => c == null);
+		foreach (ETCBase c in controls)
+			foreach (ETCAxis a in c.axes)
+				if (a != null && a.name == axisName) yield return a;
+	}
+
+	static bool Open(string axisName)
+	{
+		controls.RemoveAll(c => c == null);
+		foreach (ETCBase c in controls)
+			foreach (ETCAxis a in c.axes)
+				if (a != null && a.name == axisName && (!a.enable || !c.activated)) return false;
+		return true;
+	}
+
+	public static float GetAxis(string axisName) { return Open(axisName) ? Input.GetAxis(axisName) : 0f; }
+	public static bool GetButton(string buttonName) { return Open(buttonName) && Input.GetButton(buttonName); }
+	public static bool GetButtonDown(string buttonName) { return Open(buttonName) && Input.GetButtonDown(buttonName); }
+	public static bool GetButtonUp(string buttonName) { return Open(buttonName) && Input.GetButtonUp(buttonName); }
+
+	public static void SetAxisEnabled(string axisName, bool value) { foreach (ETCAxis a in Axes(axisName)) a.enable = value; }
+
+	/// <summary>Shows or hides the control named so (its GameObject's name).</summary>
+	public static void SetControlVisible(string controlName, bool value)
+	{
+		controls.RemoveAll(c => c == null);
+		foreach (ETCBase c in controls)
+			if (c.name == controlName) c.visible = value;
+	}
+}

@@ -1,0 +1,73 @@
+// Stand-in for the Unity engine's UnityEngine.SocialPlatforms interfaces and the static Social front.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine.SocialPlatforms.Impl;
+
+namespace UnityEngine.SocialPlatforms
+{
+    public interface IUserProfile
+    {
+        string userName { get; }
+        string id { get; }
+    }
+
+    public interface ILocalUser : IUserProfile
+    {
+        bool authenticated { get; }
+        void Authenticate(Action<bool> callback);
+    }
+
+    public interface IScore
+    {
+        string leaderboardID { get; set; }
+        long value { get; set; }
+        string userID { get; }
+        int rank { get; }
+    }
+
+    public interface ISocialPlatform
+    {
+        ILocalUser localUser { get; }
+        void ReportScore(long score, string board, Action<bool> callback);
+    }
+
+    // The platform until another is made active: the local user signs in at once, scores stay in memory, best first.
+    public class LocalPlatform : ISocialPlatform
+    {
+        readonly LocalUser user = new LocalUser();
+        readonly Dictionary<string, List<Score>> boards = new Dictionary<string, List<Score>>();
+
+        public ILocalUser localUser { get { return user; } }
+
+        public void ReportScore(long score, string board, Action<bool> callback)
+        {
+            List<Score> list;
+            if (!boards.TryGetValue(board, out list)) boards[board] = list = new List<Score>();
+            list.Add(new Score(board, score, user.id));
+            list.Sort((a, b) => b.value.CompareTo(a.value));
+            for (int i = 0; i < list.Count; i++) list[i].rank = i + 1;
+            if (callback != null) callback(true);
+        }
+
+        public void LoadScores(string leaderboardID, Action<IScore[]> callback)
+        {
+            List<Score> list;
+            callback(boards.TryGetValue(leaderboardID, out list) ? list.Cast<IScore>().ToArray() : new IScore[0]);
+        }
+    }
+}
+
+namespace UnityEngine
+{
+    using UnityEngine.SocialPlatforms;
+
+    public static class Social
+    {
+        static ISocialPlatform active;
+
+        public static ISocialPlatform Active { get { return active ?? (active = new LocalPlatform()); } set { active = value; } }
+        public static ILocalUser localUser { get { return Active.localUser; } }
+        public static void ReportScore(long score, string board, Action<bool> callback) { Active.ReportScore(score, board, callback); }
+    }
+}

@@ -1,0 +1,16 @@
+// Stand-in for the Unity engine's UI Image and RawImage: hold their sprite or texture and fill.
+
+namespace UnityEngine.UI
+{
+    public class Image : MaskableGraphic
+    {
+        float m_FillAmount = 1f;
+        public Sprite sprite { get; set; }
+        public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
+    }
+
+    public class RawImage : MaskableGraphic
+    {
+        public Texture texture { get; set; }
+    }
+}
