@@ -124,19 +124,6 @@ public class Car : MonoBehaviour
         return Mathf.Max(controller.maxSpeedForward, 1f) / gears;
     }
 
-    void Awake()
-    {
-        if (!controller) controller = GetComponent<VehicleController>();
-        if (!policeAI) policeAI = GetComponent<VehiclePoliceAI>();
-        if (!thiefAI) thiefAI = GetComponent<VehicleThiefAI>();
-        if (!raceDriverAI) raceDriverAI = GetComponent<VehicleRaceDriverAI>();
-        if (!ntTestAI) ntTestAI = GetComponent<VehicleNetworkTestAI>();
-        if (!health) health = GetComponent<Health>();
-        if (!mapMarker) mapMarker = GetComponentInChildren<MapMarker>();
-        if (!carPhotonViewManager) carPhotonViewManager = GetComponent<CarPhotonViewController>();
-        if (!photonView) photonView = GetComponent<PhotonView>();
-    }
-
     void OnCollisionEnter(Collision collision)
     {
         if (onCollisionEnter != null)

@@ -22,11 +22,6 @@ public class NearestNeighbour<T> : IEnumerator<T>, IEnumerable<T>
 
     public T Current { get; private set; }
 
-    /// <summary>
-    /// The distance of Current from the search point.
-    /// </summary>
-    public float CurrentDistance { get; private set; }
-
     object IEnumerator.Current { get { return Current; } }
 
     public NearestNeighbour(KDNode<T> pRoot, float[] tSearchPoint, DistanceFunctions kDistanceFunction, int iMaxPointsReturned, float fThreshold, float fMinDistance = -1)
@@ -59,7 +54,6 @@ public class NearestNeighbour<T> : IEnumerator<T>, IEnumerable<T>
             {
                 pPendingPoints.Dequeue();
                 Current = point;
-                CurrentDistance = pointDistance;
                 iPointsReturned++;
                 return true;
             }

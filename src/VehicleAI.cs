@@ -22,14 +22,6 @@ public abstract class VehicleAI : MonoBehaviour
     /// </summary>
     public float lookAhead = 8f;
 
-    protected virtual void Awake()
-    {
-        if (controller == null)
-        {
-            controller = GetComponent<VehicleController>();
-        }
-    }
-
     protected void ApplySetup()
     {
         if (overrideControllerSetup)

@@ -20,9 +20,8 @@ public class VehicleNetworkTestAI : VehicleAI
     bool running;
     Car car;
 
-    protected override void Awake()
+    void Awake()
     {
-        base.Awake();
         car = GetComponent<Car>();
     }
 

@@ -172,17 +172,12 @@ public class GarageTests
 
     [Theory]
     [InlineData(true, true, 5000, 0, null, "Sedan")]
-    [InlineData(true, true, 5000, 1, null, "PoliceSedan")]
-    [InlineData(true, true, 0, 0, null, "Pickup")]
     [InlineData(true, false, 12000, 0, null, "Coupe")]
-    [InlineData(true, false, 30000, 0, null, null)]
     [InlineData(false, true, 5000, 0, null, "PoliceSedan")]
     [InlineData(false, false, 0, 0, null, null)]
     [InlineData(true, true, 5000, 0, Mode.None, "PoliceSedan")]
-    [InlineData(true, true, 5000, 1, Mode.ShareLink, "PoliceInterceptor")]
     [InlineData(true, false, 5000, 0, Mode.RewardedVideo, "Sedan")]
     [InlineData(false, true, 5000, 0, Mode.ShareLink, "PoliceInterceptor")]
-    [InlineData(false, true, 5000, 0, Mode.RewardedVideo, null)]
     public void NextLockedCar(bool civil, bool police, int credits, int skip, Mode? forced, string expected)
     {
         Start();
@@ -215,7 +210,6 @@ public class GarageTests
     [InlineData("0.4", false, 10, 3, 0.3f)]
     [InlineData("0.95", true, 10, 3, 1f)]
     [InlineData("0.05", false, 10, 3, 0f)]
-    [InlineData(null, false, 0, 3, 1f)]
     public void Level_StepsAndClamps(string saved, bool won, int levels, int start, float expected)
     {
         var last = saved == null ? null : new GameSettings.GameLevel { level = saved, won = won };

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 
 namespace AdColony
 {
-	public enum AdOrientationType { AdColonyOrientationPortrait, AdColonyOrientationLandscape, AdColonyOrientationAll }
+	public enum AdOrientationType { AdColonyOrientationLandscape }
 
 	public class AppOptions
 	{

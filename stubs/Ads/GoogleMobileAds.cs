@@ -19,13 +19,10 @@ namespace GoogleMobileAds.Api
 
 	public class AdFailedToLoadEventArgs : EventArgs
 	{
-		public string Message;
 	}
 
 	public class Reward : EventArgs
 	{
-		public string Type;
-		public double Amount;
 	}
 
 	public class RewardBasedVideoAd
@@ -43,14 +40,14 @@ namespace GoogleMobileAds.Api
 		public void LoadAd(AdRequest request, string adUnitId)
 		{
 			loaded = fill;
-			if (!loaded && OnAdFailedToLoad != null) OnAdFailedToLoad(this, new AdFailedToLoadEventArgs { Message = "No fill" });
+			if (!loaded && OnAdFailedToLoad != null) OnAdFailedToLoad(this, new AdFailedToLoadEventArgs());
 		}
 
 		public void Show()
 		{
 			if (!loaded) return;
 			loaded = false;
-			if (watchedToEnd && OnAdRewarded != null) OnAdRewarded(this, new Reward { Type = "credits", Amount = 1 });
+			if (watchedToEnd && OnAdRewarded != null) OnAdRewarded(this, new Reward());
 			if (OnAdClosed != null) OnAdClosed(this, EventArgs.Empty);
 		}
 

@@ -27,8 +27,6 @@ namespace FluffyUnderware.Curvy
 		public int ControlPointCount { get { return ControlPoints.Count; } }
 		public bool IsInitialized { get { return ControlPointCount > 1; } }
 
-		public float Length { get { float[] d = Distances(); return d[d.Length - 1]; } }
-
 		/// <summary>The control points' local positions, the first repeated at the end when closed.</summary>
 		Vector3[] Points()
 		{

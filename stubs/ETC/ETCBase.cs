@@ -13,7 +13,7 @@ public class ETCAxis
 
 public abstract class ETCBase : MonoBehaviour
 {
-	public bool visible = true, activated = true;
+	public bool activated = true;
 
 	internal abstract IEnumerable<ETCAxis> axes { get; }
 

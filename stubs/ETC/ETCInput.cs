@@ -11,14 +11,6 @@ public class ETCInput : MonoBehaviour
 	internal static void Register(ETCBase control) { if (!controls.Contains(control)) controls.Add(control); }
 	internal static void Unregister(ETCBase control) { controls.Remove(control); }
 
-	static IEnumerable<ETCAxis> Axes(string axisName)
-	{
-		controls.RemoveAll(c => c == null);
-		foreach (ETCBase c in controls)
-			foreach (ETCAxis a in c.axes)
-				if (a != null && a.name == axisName) yield return a;
-	}
-
 	static bool Open(string axisName)
 	{
 		controls.RemoveAll(c => c == null);
@@ -32,14 +24,4 @@ public class ETCInput : MonoBehaviour
 	public static bool GetButton(string buttonName) { return Open(buttonName) && Input.GetButton(buttonName); }
 	public static bool GetButtonDown(string buttonName) { return Open(buttonName) && Input.GetButtonDown(buttonName); }
 	public static bool GetButtonUp(string buttonName) { return Open(buttonName) && Input.GetButtonUp(buttonName); }
-
-	public static void SetAxisEnabled(string axisName, bool value) { foreach (ETCAxis a in Axes(axisName)) a.enable = value; }
-
-	/// <summary>Shows or hides the control named so (its GameObject's name).</summary>
-	public static void SetControlVisible(string controlName, bool value)
-	{
-		controls.RemoveAll(c => c == null);
-		foreach (ETCBase c in controls)
-			if (c.name == controlName) c.visible = value;
-	}
 }

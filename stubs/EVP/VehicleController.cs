@@ -7,7 +7,7 @@ namespace EVP
 	[RequireComponent(typeof(Rigidbody))]
 	public class VehicleController : MonoBehaviour
 	{
-		public enum CenterOfMassMode { Transform, Parametric, Explicit }
+		public enum CenterOfMassMode { Transform, Parametric }
 
 		// Inputs: throttle -1..1 (negative drives in reverse), brake and handbrake 0..1, steer -1..1.
 		public float throttleInput, brakeInput, handbrakeInput, steerInput;

@@ -17,14 +17,6 @@ namespace I2.Loc
 		/// <summary>The last translation a Localize component showed (null until one has).</summary>
 		public static string MainTranslation;
 
-		public string Term { get { return mTerm; } set { SetTerm(value); } }
-
-		public void SetTerm(string primary)
-		{
-			mTerm = primary;
-			OnLocalize(true);
-		}
-
 		void OnEnable() { OnLocalize(); }
 
 		public void OnLocalize(bool Force = false)

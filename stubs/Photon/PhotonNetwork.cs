@@ -82,14 +82,6 @@ public static class PhotonNetwork
 		return true;
 	}
 
-	public static bool LeaveRoom()
-	{
-		if (!inRoom) return false;
-		ClearRoom();
-		Later(() => Send("OnLeftRoom"));
-		return true;
-	}
-
 	/// <summary>Loads the prefab from Resources, makes it in this client's name (isMine) and sends
 	/// it OnPhotonInstantiate. Null when not in a room or the prefab has no PhotonView.</summary>
 	public static GameObject Instantiate(string prefabName, Vector3 position, Quaternion rotation, byte group)
@@ -115,14 +107,8 @@ public static class PhotonNetwork
 		finally { prefabView.viewID = oldId; prefabView.ownerId = oldOwner; }
 		PhotonView view = go.GetComponent<PhotonView>();
 		views.Add(view);
-		go.SendMessage("OnPhotonInstantiate", new PhotonMessageInfo(owner, Time.time, view), SendMessageOptions.DontRequireReceiver);
+		go.SendMessage("OnPhotonInstantiate", new PhotonMessageInfo(), SendMessageOptions.DontRequireReceiver);
 		return go;
-	}
-
-	internal static PhotonPlayer FindPlayer(int id)
-	{
-		if (id == 0 || id == player.ID) return player;
-		return others.Find(p => p.ID == id);
 	}
 
 	static void ClearRoom()
@@ -195,14 +181,6 @@ public static class PhotonNetwork
 		return p;
 	}
 
-	/// <summary>The player leaves: its objects go and OnPhotonPlayerDisconnected is sent.</summary>
-	public static void RemoveRemotePlayer(PhotonPlayer p)
-	{
-		if (!others.Contains(p)) return;
-		DropPlayer(p);
-		Send("OnPhotonPlayerDisconnected", p);
-	}
-
 	/// <summary>An object the remote player instantiated arrives here: not mine, OnPhotonInstantiate sent.</summary>
 	public static GameObject InstantiateRemote(PhotonPlayer owner, string prefabName, Vector3 position, Quaternion rotation)
 	{
@@ -213,14 +191,14 @@ public static class PhotonNetwork
 	public static object[] WriteStream(PhotonView view)
 	{
 		var stream = new PhotonStream(true, null);
-		view.Serialize(stream, new PhotonMessageInfo(player, Time.time, view));
+		view.Serialize(stream, new PhotonMessageInfo());
 		return stream.ToArray();
 	}
 
 	/// <summary>The view's observed components read these values, as sent by its owner.</summary>
 	public static void ReceiveStream(PhotonView view, object[] values)
 	{
-		view.Serialize(new PhotonStream(false, values), new PhotonMessageInfo(view.owner, Time.time, view));
+		view.Serialize(new PhotonStream(false, values), new PhotonMessageInfo());
 	}
 
 	/// <summary>The view's [PunRPC] method runs here, as called by another player.</summary>

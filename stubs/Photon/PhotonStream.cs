@@ -9,8 +9,6 @@ public class PhotonStream
 	readonly List<object> written = new List<object>();
 
 	public bool isWriting { get; private set; }
-	public bool isReading { get { return !isWriting; } }
-	public int Count { get { return isWriting ? written.Count : values.Count; } }
 
 	/// <summary>A stream to write into (incoming null) or to read the incoming values from.</summary>
 	public PhotonStream(bool write, object[] incoming)
@@ -26,6 +24,4 @@ public class PhotonStream
 	public void Serialize(ref Vector3 obj) { if (isWriting) SendNext(obj); else obj = (Vector3)ReceiveNext(); }
 	public void Serialize(ref Quaternion obj) { if (isWriting) SendNext(obj); else obj = (Quaternion)ReceiveNext(); }
 	public void Serialize(ref float obj) { if (isWriting) SendNext(obj); else obj = (float)ReceiveNext(); }
-	public void Serialize(ref int obj) { if (isWriting) SendNext(obj); else obj = (int)ReceiveNext(); }
-	public void Serialize(ref bool obj) { if (isWriting) SendNext(obj); else obj = (bool)ReceiveNext(); }
 }

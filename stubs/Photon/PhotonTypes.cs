@@ -6,7 +6,6 @@ public class PhotonPlayer
 {
 	public readonly int ID;
 	public string NickName;
-	public bool IsLocal { get { return this == PhotonNetwork.player; } }
 
 	internal PhotonPlayer(int id, string nickName) { ID = id; NickName = nickName; }
 	public override string ToString() { return "#" + ID + " '" + NickName + "'"; }
@@ -14,16 +13,6 @@ public class PhotonPlayer
 
 public struct PhotonMessageInfo
 {
-	public readonly PhotonPlayer sender;
-	public readonly PhotonView photonView;
-	public readonly double timestamp;
-
-	public PhotonMessageInfo(PhotonPlayer player, double timestamp, PhotonView view)
-	{
-		sender = player;
-		this.timestamp = timestamp;
-		photonView = view;
-	}
 }
 
 public class RoomOptions
@@ -48,8 +37,8 @@ public class PunRPC : Attribute
 
 public enum ConnectionState { Disconnected, Connecting, Connected, Disconnecting, InitializingApplication }
 
-public enum DisconnectCause { ExceptionOnConnect, DisconnectByServer }
+public enum DisconnectCause { ExceptionOnConnect }
 
-public enum PhotonTargets { All, Others, MasterClient, AllBuffered, OthersBuffered }
+public enum PhotonTargets { Others }
 
-public enum PhotonLogLevel { ErrorsOnly, Informational, Full }
+public enum PhotonLogLevel { ErrorsOnly, Full }

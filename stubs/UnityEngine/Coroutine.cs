@@ -10,8 +10,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
-        internal IEnumerator root;
-        internal string method;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal object wait;
         internal int frame;
@@ -56,20 +54,12 @@ namespace UnityEngine
         public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
         public override bool keepWaiting { get { return !predicate(); } }
     }
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting { get { return predicate(); } }
-    }
 
     public class AsyncOperation : YieldInstruction
     {
         internal Action run;
-        internal bool isUnload;
         public bool isDone { get; internal set; }
         public float progress { get; internal set; }
-        public int priority { get; set; }
         public bool allowSceneActivation { get; set; } = true;
         public event Action<AsyncOperation> completed;
         internal void Finish() { progress = 1f; isDone = true; completed?.Invoke(this); }
@@ -81,7 +71,7 @@ namespace UnityEngine
         internal static readonly List<Coroutine> running = new List<Coroutine>();
         internal enum Phase { Fixed, Update, EndOfFrame }
 
-        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string method)
+        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null) return null;
             if (owner.go == null || !owner.gameObject.activeInHierarchy)
@@ -89,7 +79,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            var co = new Coroutine { owner = owner, root = routine, method = method };
+            var co = new Coroutine { owner = owner };
             co.stack.Push(routine);
             running.Add(co);
             Advance(co);
@@ -99,10 +89,6 @@ namespace UnityEngine
         internal static void Stop(MonoBehaviour owner, Predicate<Coroutine> match)
         {
             foreach (Coroutine c in running.ToArray()) if ((owner == null || c.owner == (object)owner) && match(c)) { c.done = true; running.Remove(c); }
-        }
-        internal static bool Any(MonoBehaviour owner, string method)
-        {
-            return running.Exists(c => c.owner == (object)owner && c.method == method && !c.done);
         }
         static void Advance(Coroutine co)
         {

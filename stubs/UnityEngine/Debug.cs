@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine's Debug: log lines to the console (errors to stderr).
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -14,18 +13,12 @@ namespace UnityEngine
             if (error) Console.Error.WriteLine(line); else Console.WriteLine(line);
         }
         public static void Log(object message) { Write("", message, false); }
-        public static void Log(object message, Object context) { Log(message); }
         public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
         public static void LogWarning(object message) { Write("Warning: ", message, false); }
-        public static void LogWarning(object message, Object context) { LogWarning(message); }
         public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
         public static void LogError(object message) { Write("Error: ", message, true); }
-        public static void LogError(object message, Object context) { LogError(message); }
         public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
         public static void LogException(Exception exception) { Write("Exception: ", exception, true); }
-        public static void LogException(Exception exception, Object context) { LogException(exception); }
         public static void Break() { }
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f, bool depthTest = true) { }
     }
 }

@@ -17,8 +17,6 @@ namespace UnityEngine
         public static readonly List<Exception> exceptions = new List<Exception>();
         /// <summary>Whether Debug.Log and friends write to the console (errors to stderr).</summary>
         public static bool logToConsole = true;
-        /// <summary>URLs passed to Application.OpenURL, in order.</summary>
-        public static readonly List<string> openedURLs = new List<string>();
         public static string persistentDataPath { get { return Application.persistentDataPath; } set { Application.persistentPath = value; PlayerPrefs.store = null; } }
 
         internal static readonly List<GameObject> objects = new List<GameObject>();
@@ -35,10 +33,7 @@ namespace UnityEngine
         public static void Quit() { Application.Quit(); }
         public static void SetAxis(string name, float value) { Input.axes[name] = value; }
         public static void SetButton(string name, bool down) { Input.Set("b:" + name, down); }
-        public static void SetKey(KeyCode key, bool down) { Input.Set("k:" + key, down); }
         public static void SetMouseButton(int button, bool down) { Input.Set("m:" + button, down); }
-        public static void SetAcceleration(Vector3 tilt) { Input.acceleration = tilt; }
-        public static void SetMouse(Vector3 position) { Input.mousePosition = position; }
         public static void SetMouse(Vector3 position, bool leftButtonDown) { Input.mousePosition = position; SetMouseButton(0, leftButtonDown); }
 
         /// <summary>One frame: input, fixed steps with physics, Update, coroutines, LateUpdate,
@@ -199,12 +194,10 @@ namespace UnityEngine
             if (r is IEnumerator routine && c is MonoBehaviour mb && !mb.destroyed) mb.StartCoroutine(routine);
             return r;
         }
-        // SendMessage: true when the component has the method.
-        internal static bool Call(Component c, string name, object arg)
+        // SendMessage: to the component when it has the method.
+        internal static void Call(Component c, string name, object arg)
         {
-            if (Method(c.GetType(), name) == null) return false;
-            Message(c, name, arg);
-            return true;
+            if (Method(c.GetType(), name) != null) Message(c, name, arg);
         }
         internal static void Report(Exception e)
         {
@@ -226,7 +219,6 @@ namespace UnityEngine
             pendingDestroys.Clear();
             Coroutines.running.Clear();
             exceptions.Clear();
-            openedURLs.Clear();
             fixedTime = 0;
             SceneManager.Clear(clearScenes);
             Time.Clear();

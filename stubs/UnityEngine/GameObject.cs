@@ -26,10 +26,8 @@ namespace UnityEngine
         }
 
         public Transform transform { get { return (Transform)components[0]; } }
-        public GameObject gameObject { get { return this; } }
         public int layer { get; set; }
         public string tag { get; set; } = "Untagged";
-        public bool CompareTag(string tag) { return this.tag == tag; }
         public Scene scene { get { return new Scene(Home); } }
         internal SceneData Home { get { return transform.root.gameObject.sceneData; } }
 
@@ -109,9 +107,7 @@ namespace UnityEngine
         public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
-            bool any = false;
-            foreach (Component c in components.ToArray()) if (c is MonoBehaviour && !c.destroyed) any |= Engine.Call(c, methodName, value);
-            if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
+            foreach (Component c in components.ToArray()) if (c is MonoBehaviour && !c.destroyed) Engine.Call(c, methodName, value);
         }
 
         public static GameObject Find(string name)
@@ -131,5 +127,5 @@ namespace UnityEngine
         }
     }
 
-    public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
+    public enum SendMessageOptions { DontRequireReceiver = 1 }
 }

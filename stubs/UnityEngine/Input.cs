@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine's Input: axes, buttons, keys, mouse and tilt set by the host
-// (Engine.SetAxis/SetButton/SetKey/SetMouse...); Down/Up hold for the frame the state changes.
+// Stand-in for the Unity engine's Input: axes, buttons and mouse set by the host
+// (Engine.SetAxis/SetButton/SetMouse), no tilt; Down/Up hold for the frame the state changes.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -27,20 +27,10 @@ namespace UnityEngine
         public static bool GetButton(string buttonName) { return held.Contains("b:" + buttonName); }
         public static bool GetButtonDown(string buttonName) { return down.Contains("b:" + buttonName); }
         public static bool GetButtonUp(string buttonName) { return up.Contains("b:" + buttonName); }
-        public static bool GetKey(KeyCode key) { return held.Contains("k:" + key); }
-        public static bool GetKeyDown(KeyCode key) { return down.Contains("k:" + key); }
-        public static bool GetKeyUp(KeyCode key) { return up.Contains("k:" + key); }
         public static bool GetMouseButton(int button) { return held.Contains("m:" + button); }
         public static bool GetMouseButtonDown(int button) { return down.Contains("m:" + button); }
         public static bool GetMouseButtonUp(int button) { return up.Contains("m:" + button); }
         public static Vector3 mousePosition { get; internal set; }
         public static Vector3 acceleration { get; internal set; }
-    }
-
-    public enum KeyCode
-    {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276
     }
 }

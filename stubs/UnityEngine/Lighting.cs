@@ -2,7 +2,7 @@
 
 namespace UnityEngine
 {
-    public enum LightShadows { None = 0, Hard = 1, Soft = 2 }
+    public enum LightShadows { None = 0, Hard = 1 }
 
     public class Light : Behaviour
     {

@@ -7,43 +7,16 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
-    public enum QueryTriggerInteraction { UseGlobal = 0, Ignore = 1, Collide = 2 }
-
     public class Rigidbody : Component
     {
         Vector3 velocityValue, angularVelocityValue;
         public Vector3 velocity { get { return velocityValue; } set { velocityValue = value; sleeping = false; } }
         public Vector3 angularVelocity { get { return angularVelocityValue; } set { angularVelocityValue = value; sleeping = false; } }
         public float mass = 1f, drag, angularDrag = 0.05f;
-        public bool useGravity = true, isKinematic;
-        public Vector3 centerOfMass;
+        public bool isKinematic;
         internal bool sleeping;
 
-        public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-        public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
-        public Vector3 worldCenterOfMass { get { return transform.TransformPoint(centerOfMass); } }
-        public void MovePosition(Vector3 position) { transform.position = position; }
-        public void MoveRotation(Quaternion rot) { transform.rotation = rot; }
         public void Sleep() { sleeping = true; velocityValue = angularVelocityValue = Vector3.zero; }
-        public void WakeUp() { sleeping = false; }
-        public bool IsSleeping() { return sleeping; }
-
-        Vector3 Change(Vector3 f, ForceMode mode)
-        {
-            float m = Mathf.Max(mass, 1e-4f);
-            switch (mode)
-            {
-                case ForceMode.Force: return f * (Time.fixedDeltaTime / m);
-                case ForceMode.Acceleration: return f * Time.fixedDeltaTime;
-                case ForceMode.Impulse: return f / m;
-                default: return f;
-            }
-        }
-        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) { if (!isKinematic) velocity += Change(force, mode); }
-        public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) { AddForce(new Vector3(x, y, z), mode); }
-        public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force) { AddForce(transform.TransformDirection(force), mode); }
-        public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force) { if (!isKinematic) angularVelocity += Change(torque, mode); }
 
         internal void Move(float dt)
         {
@@ -77,53 +50,25 @@ namespace UnityEngine
                 return world;
             }
         }
-        public Vector3 ClosestPoint(Vector3 position) { return bounds.ClosestPoint(position); }
     }
     public class BoxCollider : Collider
     {
         public Vector3 center, size = Vector3.one;
         internal override Bounds LocalBox { get { return new Bounds(center, size); } }
     }
-    public class SphereCollider : Collider
-    {
-        public Vector3 center;
-        public float radius = 0.5f;
-        internal override Bounds LocalBox { get { return new Bounds(center, Vector3.one * radius * 2f); } }
-    }
-    public class MeshCollider : Collider
-    {
-        public bool convex;
-    }
-
-    public struct ContactPoint
-    {
-        public Vector3 point { get; internal set; }
-        public Vector3 normal { get; internal set; }
-        public Collider thisCollider { get; internal set; }
-        public Collider otherCollider { get; internal set; }
-        public float separation { get; internal set; }
-    }
 
     public class Collision
     {
         public Collider collider { get; internal set; }
-        public Rigidbody rigidbody { get; internal set; }
         public GameObject gameObject { get { return collider.gameObject; } }
-        public Transform transform { get { return collider.transform; } }
         public Vector3 relativeVelocity { get; internal set; }
-        public ContactPoint[] contacts { get; internal set; }
-        public int contactCount { get { return contacts.Length; } }
-        public ContactPoint GetContact(int index) { return contacts[index]; }
     }
 
     public struct RaycastHit
     {
         public Vector3 point { get; set; }
-        public Vector3 normal { get; set; }
         public float distance { get; set; }
         public Collider collider { get; internal set; }
-        public Transform transform { get { return collider != null ? collider.transform : null; } }
-        public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
     }
 
     public struct LayerMask
@@ -135,10 +80,8 @@ namespace UnityEngine
             names[8] = "Vehicle"; names[9] = "Building"; names[10] = "Ground"; names[11] = "Police"; names[12] = "Thief";
         }
         int mask;
-        public int value { get { return mask; } set { mask = value; } }
         public static implicit operator int(LayerMask m) { return m.mask; }
         public static implicit operator LayerMask(int intVal) { return new LayerMask { mask = intVal }; }
-        public static string LayerToName(int layer) { return layer >= 0 && layer < 32 ? names[layer] ?? "" : ""; }
         public static int NameToLayer(string layerName) { return Array.IndexOf(names, layerName); }
         public static int GetMask(params string[] layerNames)
         {
@@ -150,8 +93,6 @@ namespace UnityEngine
 
     public static class Physics
     {
-        public const int IgnoreRaycastLayer = 4, DefaultRaycastLayers = ~IgnoreRaycastLayer, AllLayers = ~0;
-        public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
         static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 
         internal static void Clear() { touching.Clear(); }
@@ -203,20 +144,13 @@ namespace UnityEngine
                 return;
             }
             if ((rx == null || rx.isKinematic) && (ry == null || ry.isKinematic)) return;
-            Deliver(x, rx, "OnCollision" + phase, MakeCollision(x, y, rx, ry));
-            Deliver(y, ry, "OnCollision" + phase, MakeCollision(y, x, ry, rx));
+            Deliver(x, rx, "OnCollision" + phase, MakeCollision(y, rx, ry));
+            Deliver(y, ry, "OnCollision" + phase, MakeCollision(x, ry, rx));
         }
-        static Collision MakeCollision(Collider self, Collider other, Rigidbody selfBody, Rigidbody otherBody)
+        static Collision MakeCollision(Collider other, Rigidbody selfBody, Rigidbody otherBody)
         {
-            Bounds a = self.bounds, b = other.bounds;
-            Vector3 lo = Vector3.Max(a.min, b.min), hi = Vector3.Min(a.max, b.max);
-            Vector3 overlap = hi - lo, d = a.center - b.center;
-            int axis = overlap.x <= overlap.y && overlap.x <= overlap.z ? 0 : overlap.y <= overlap.z ? 1 : 2;
-            Vector3 normal = Vector3.zero;
-            normal[axis] = d[axis] >= 0 ? 1f : -1f;
             Vector3 rel = (selfBody != null ? selfBody.velocity : Vector3.zero) - (otherBody != null ? otherBody.velocity : Vector3.zero);
-            var contact = new ContactPoint { point = (lo + hi) * 0.5f, normal = normal, thisCollider = self, otherCollider = other, separation = -overlap[axis] };
-            return new Collision { collider = other, rigidbody = otherBody, relativeVelocity = rel, contacts = new[] { contact } };
+            return new Collision { collider = other, relativeVelocity = rel };
         }
         static void Deliver(Collider target, Rigidbody body, string message, object arg)
         {
@@ -228,66 +162,22 @@ namespace UnityEngine
         }
 
         // ---- queries ----
-        static bool Include(Collider c, int layerMask, QueryTriggerInteraction q)
-        {
-            if ((layerMask & (1 << c.gameObject.layer)) == 0) return false;
-            return !c.isTrigger || q != QueryTriggerInteraction.Ignore;
-        }
         static bool Hit(Collider c, Ray ray, float maxDistance, out RaycastHit hit)
         {
             hit = default(RaycastHit);
             Bounds b = c.bounds;
             if (b.Contains(ray.origin) || !b.IntersectRay(ray, out float d) || d > maxDistance) return false;
-            Vector3 p = ray.GetPoint(d), n = Vector3.zero;
-            Vector3 rel = p - b.center, e = b.extents;
-            int axis = 0;
-            float best = -1;
-            for (int i = 0; i < 3; i++) { float f = e[i] > 0 ? Mathf.Abs(rel[i]) / e[i] : 1; if (f > best) { best = f; axis = i; } }
-            n[axis] = rel[axis] >= 0 ? 1 : -1;
-            hit = new RaycastHit { point = p, normal = n, distance = d, collider = c };
+            hit = new RaycastHit { point = ray.GetPoint(d), distance = d, collider = c };
             return true;
         }
 
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
         {
             var hits = new List<RaycastHit>();
             foreach (Collider c in Colliders())
-                if (Include(c, layerMask, queryTriggerInteraction) && Hit(c, ray, maxDistance, out RaycastHit h)) hits.Add(h);
-            return hits.OrderBy(h => h.distance).ToArray();
-        }
-        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            return RaycastAll(new Ray(origin, direction), maxDistance, layerMask, queryTriggerInteraction);
-        }
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            RaycastHit[] hits = RaycastAll(ray, maxDistance, layerMask, queryTriggerInteraction);
-            hitInfo = hits.Length > 0 ? hits[0] : default(RaycastHit);
-            return hits.Length > 0;
-        }
-        public static bool Raycast(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            return Raycast(ray, out RaycastHit hit, maxDistance, layerMask, queryTriggerInteraction);
-        }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask, queryTriggerInteraction);
-        }
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            return Raycast(new Ray(origin, direction), out RaycastHit hit, maxDistance, layerMask, queryTriggerInteraction);
-        }
-        public static bool Linecast(Vector3 start, Vector3 end, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            return Linecast(start, end, out RaycastHit hit, layerMask, queryTriggerInteraction);
-        }
-        public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            return Raycast(start, end - start, out hitInfo, (end - start).magnitude, layerMask, queryTriggerInteraction);
-        }
-        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-        {
-            return Colliders().Where(c => Include(c, layerMask, queryTriggerInteraction) && c.bounds.SqrDistance(position) <= radius * radius).ToArray();
+                if ((layerMask & (1 << c.gameObject.layer)) != 0 && Hit(c, ray, maxDistance, out RaycastHit h)) hits.Add(h);
+            hitInfo = hits.OrderBy(h => h.distance).FirstOrDefault();
+            return hits.Count > 0;
         }
     }
 }

@@ -4,13 +4,11 @@ namespace UnityEngine
 {
     public class Shader : Object
     {
-        public static Shader Find(string name) { return new Shader { name = name }; }
     }
 
     public class Material : Object
     {
         public Material(Shader shader) { name = shader != null ? shader.name : ""; }
-        Material() { }
 
         public Texture mainTexture { get; set; }
     }

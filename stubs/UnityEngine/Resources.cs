@@ -21,7 +21,6 @@ namespace UnityEngine
         static readonly string[] imageExtensions = { ".png", ".jpg", ".jpeg" };
         static string Root { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
 
-        public static Object Load(string path) { return Load(path, typeof(Object)); }
         public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
         public static Object Load(string path, Type type)
         {
@@ -30,7 +29,6 @@ namespace UnityEngine
             return type.IsInstanceOfType(asset) ? asset : null;
         }
         public static T[] LoadAll<T>(string path) where T : Object { return LoadAll(path, typeof(T)).Cast<T>().ToArray(); }
-        public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
         public static Object[] LoadAll(string path, Type type)
         {
             string dir = Path.Combine(Root, path);
@@ -208,7 +206,6 @@ namespace UnityEngine
                 if (t == typeof(Vector4)) return new Vector4(n[0], n[1], n[2], n[3]);
                 if (t == typeof(Quaternion)) return count == 4 ? new Quaternion(n[0], n[1], n[2], n[3]) : Quaternion.Euler(n[0], n[1], n[2]);
                 if (t == typeof(Color)) return new Color(n[0], n[1], n[2], count > 3 ? n[3] : 1f);
-                if (t == typeof(Color32)) return new Color32((byte)n[0], (byte)n[1], (byte)n[2], count > 3 ? (byte)n[3] : (byte)255);
                 if (t == typeof(Rect)) return new Rect(n[0], n[1], n[2], n[3]);
                 if (t == typeof(Bounds)) return new Bounds(new Vector3(n[0], n[1], n[2]), new Vector3(n[3], n[4], n[5]));
             }

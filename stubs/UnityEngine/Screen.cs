@@ -1,18 +1,10 @@
-// Stand-in for the Unity engine's Screen: a fixed-size display the host may resize.
+// Stand-in for the Unity engine's Screen: a fixed-size display.
 
 namespace UnityEngine
 {
     public static class Screen
     {
-        public static int width { get; private set; } = 1280;
-        public static int height { get; private set; } = 720;
-        public static bool fullScreen { get; set; } = true;
-
-        public static void SetResolution(int width, int height, bool fullscreen)
-        {
-            Screen.width = width;
-            Screen.height = height;
-            fullScreen = fullscreen;
-        }
+        public static int width { get; } = 1280;
+        public static int height { get; } = 720;
     }
 }

@@ -8,20 +8,16 @@ namespace UnityEngine
 
         public static float time { get; private set; }
         public static float deltaTime { get { return inFixedStep ? fixedDelta : frameDelta; } }
-        public static float unscaledTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
-        public static float timeSinceLevelLoad { get { return time - levelLoadTime; } }
         public static float fixedDeltaTime { get { return fixedDelta; } set { fixedDelta = value > 0 ? value : fixedDelta; } }
         public static float timeScale { get { return scale; } set { scale = value < 0 ? 0 : value; } }
         public static int frameCount { get; private set; }
-        internal static float levelLoadTime;
 
         internal static void Advance(float step)
         {
             frameCount++;
             unscaledDeltaTime = step;
-            unscaledTime += step;
             realtimeSinceStartup += step;
             frameDelta = System.Math.Min(step, 1f / 3f) * scale;
             time += frameDelta;
@@ -29,7 +25,7 @@ namespace UnityEngine
         internal static void Clear()
         {
             frameDelta = 0; fixedDelta = 0.02f; scale = 1f; inFixedStep = false;
-            time = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = levelLoadTime = 0;
+            time = unscaledDeltaTime = realtimeSinceStartup = 0;
             frameCount = 0;
         }
     }

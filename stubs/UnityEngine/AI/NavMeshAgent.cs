@@ -55,7 +55,7 @@ namespace UnityEngine.AI
         // Nothing blocks a straight line on this mesh.
         public bool Raycast(Vector3 targetPosition, out NavMeshHit hit)
         {
-            hit = new NavMeshHit { position = targetPosition, normal = Vector3.up, distance = Vector3.Distance(transform.position, targetPosition), hit = false };
+            hit = new NavMeshHit { position = targetPosition };
             return false;
         }
 

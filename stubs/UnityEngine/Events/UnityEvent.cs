@@ -16,7 +16,6 @@ namespace UnityEngine.Events
 
         protected void Add(Delegate call) { if (call != null) listeners.Add(call); }
         protected void Remove(Delegate call) { listeners.Remove(call); }
-        public void RemoveAllListeners() { listeners.Clear(); }
 
         // Listeners added or removed while raising take effect from the next Invoke.
         protected Delegate[] Listeners() { return listeners.ToArray(); }
@@ -42,7 +41,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0, T1> : UnityEventBase
     {
         public void AddListener(UnityAction<T0, T1> call) { Add(call); }
-        public void RemoveListener(UnityAction<T0, T1> call) { Remove(call); }
         public void Invoke(T0 arg0, T1 arg1) { foreach (Delegate d in Listeners()) ((UnityAction<T0, T1>)d)(arg0, arg1); }
     }
 
@@ -50,7 +48,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0, T1, T2> : UnityEventBase
     {
         public void AddListener(UnityAction<T0, T1, T2> call) { Add(call); }
-        public void RemoveListener(UnityAction<T0, T1, T2> call) { Remove(call); }
         public void Invoke(T0 arg0, T1 arg1, T2 arg2) { foreach (Delegate d in Listeners()) ((UnityAction<T0, T1, T2>)d)(arg0, arg1, arg2); }
     }
 }

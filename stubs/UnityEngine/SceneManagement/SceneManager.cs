@@ -11,13 +11,11 @@ namespace UnityEngine.SceneManagement
     internal sealed class SceneData
     {
         internal string name;
-        internal int buildIndex = -1;
         internal bool loaded, loading;
     }
 
     public static class SceneManager
     {
-        static readonly List<string> names = new List<string>();
         static readonly Dictionary<string, Action<Scene>> builders = new Dictionary<string, Action<Scene>>();
         static readonly List<SceneData> scenes = new List<SceneData>();
         static readonly List<AsyncOperation> operations = new List<AsyncOperation>();
@@ -29,18 +27,11 @@ namespace UnityEngine.SceneManagement
 
         public static int sceneCount { get { return scenes.Count; } }
         public static Scene GetActiveScene() { return new Scene(TargetScene()); }
-        public static bool SetActiveScene(Scene scene)
-        {
-            if (scene.data == null || !scene.data.loaded) return false;
-            active = scene.data;
-            return true;
-        }
         public static Scene GetSceneAt(int index) { return new Scene(scenes[index]); }
         public static Scene GetSceneByName(string name) { return new Scene(scenes.FirstOrDefault(s => s.name == name)); }
 
         internal static void Register(string name, Action<Scene> builder)
         {
-            if (!names.Contains(name)) names.Add(name);
             builders[name] = builder;
         }
         // The scene that new objects go to: the one being built, else the active one.
@@ -56,13 +47,11 @@ namespace UnityEngine.SceneManagement
         }
 
         public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) { LoadScene(names[sceneBuildIndex], mode); }
         public static void LoadScene(string sceneName, LoadSceneMode mode)
         {
             // Inside a frame the load completes at its end, as in the engine; from the host, at once.
             if (LoadSceneAsync(sceneName, mode) != null && !Engine.inFrame) RunOperations();
         }
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) { return LoadSceneAsync(names[sceneBuildIndex], mode); }
         public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
@@ -80,7 +69,7 @@ namespace UnityEngine.SceneManagement
         public static AsyncOperation UnloadSceneAsync(Scene scene)
         {
             if (scene.data == null || !scene.data.loaded) return null;
-            var op = new AsyncOperation { isUnload = true };
+            var op = new AsyncOperation();
             op.run = () => Unload(scene.data);
             operations.Add(op);
             return op;
@@ -115,9 +104,8 @@ namespace UnityEngine.SceneManagement
                     if (!go.destroyed && go.transform.parent == null && go.sceneData != null && go.sceneData != dontDestroyScene)
                         Engine.DestroyNow(go);
                 foreach (SceneData s in scenes.ToArray()) Unload(s);
-                Time.levelLoadTime = Time.time;
             }
-            var data = new SceneData { name = name, buildIndex = names.IndexOf(name), loading = true };
+            var data = new SceneData { name = name, loading = true };
             scenes.Add(data);
             if (mode == LoadSceneMode.Single || active == null) active = data;
             SceneData outer = building;
@@ -153,7 +141,7 @@ namespace UnityEngine.SceneManagement
             active = building = null;
             dontDestroyScene = new SceneData { name = "DontDestroyOnLoad", loaded = true };
             sceneLoaded = null; sceneUnloaded = null;
-            if (clearBuilders) { names.Clear(); builders.Clear(); }
+            if (clearBuilders) builders.Clear();
         }
     }
 }

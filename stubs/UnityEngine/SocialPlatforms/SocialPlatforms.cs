@@ -6,24 +6,15 @@ using UnityEngine.SocialPlatforms.Impl;
 
 namespace UnityEngine.SocialPlatforms
 {
-    public interface IUserProfile
+    public interface ILocalUser
     {
-        string userName { get; }
-        string id { get; }
-    }
-
-    public interface ILocalUser : IUserProfile
-    {
-        bool authenticated { get; }
         void Authenticate(Action<bool> callback);
     }
 
     public interface IScore
     {
-        string leaderboardID { get; set; }
         long value { get; set; }
         string userID { get; }
-        int rank { get; }
     }
 
     public interface ISocialPlatform
@@ -44,9 +35,8 @@ namespace UnityEngine.SocialPlatforms
         {
             List<Score> list;
             if (!boards.TryGetValue(board, out list)) boards[board] = list = new List<Score>();
-            list.Add(new Score(board, score, user.id));
+            list.Add(new Score(score, user.id));
             list.Sort((a, b) => b.value.CompareTo(a.value));
-            for (int i = 0; i < list.Count; i++) list[i].rank = i + 1;
             if (callback != null) callback(true);
         }
 

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's UI Image and RawImage: hold their sprite or texture and fill.
+// Stand-in for the Unity engine's UI Image and RawImage: the Image holds its sprite and fill.
 
 namespace UnityEngine.UI
 {
@@ -11,6 +11,5 @@ namespace UnityEngine.UI
 
     public class RawImage : MaskableGraphic
     {
-        public Texture texture { get; set; }
     }
 }

@@ -3,9 +3,8 @@ using System;
 
 namespace UnityEngine.SocialPlatforms.Impl
 {
-    public class UserProfile : IUserProfile
+    public class UserProfile
     {
-        public string userName { get; protected set; } = "Player";
         public string id { get; protected set; } = "0";
     }
 
@@ -20,18 +19,13 @@ namespace UnityEngine.SocialPlatforms.Impl
 
     public class Score : IScore
     {
-        public Score() : this("", 0L, "0") { }
-        public Score(string leaderboardID, long value) : this(leaderboardID, value, "0") { }
-        public Score(string leaderboardID, long value, string userID)
+        public Score(long value, string userID)
         {
-            this.leaderboardID = leaderboardID;
             this.value = value;
             this.userID = userID;
         }
 
-        public string leaderboardID { get; set; }
         public long value { get; set; }
         public string userID { get; set; }
-        public int rank { get; set; }
     }
 }
