@@ -1,21 +1,19 @@
 using UnityEngine;
 
 /// <summary>
-/// A splash screen that fades in over duration seconds through its CanvasGroup and raises
-/// onAlphaFinish once fully shown. Hiding fades it out, or cuts it at once, and deactivates it.
+/// A splash screen: a Fade that raises onAlphaFinish once fully shown. Hiding fades it out, or
+/// cuts it at once, and deactivates it.
 /// </summary>
-[RequireComponent(typeof(CanvasGroup))]
-public class AlphaTransition : MonoBehaviour
+public class AlphaTransition : Fade
 {
     public delegate void OnAlphaFinish();
 
-    public float duration = 1f;
-
     public event OnAlphaFinish onAlphaFinish;
 
-    private CanvasGroup canvasGroup { get { return GetComponent<CanvasGroup>(); } }
-    private float targetAlpha;
-    private bool fading;
+    public AlphaTransition()
+    {
+        duration = 1f;
+    }
 
     /// <summary>
     /// Does nothing while already showing or shown, so calling it every frame raises
@@ -27,47 +25,27 @@ public class AlphaTransition : MonoBehaviour
         {
             return;
         }
-        gameObject.SetActive(true);
-        canvasGroup.alpha = 0f;
-        targetAlpha = 1f;
-        fading = true;
+        FadeIn(true);
     }
 
     public void Hide(bool immediate)
     {
-        targetAlpha = 0f;
         if (immediate || !isActiveAndEnabled)
         {
+            targetAlpha = 0f;
             fading = false;
             canvasGroup.alpha = 0f;
             gameObject.SetActive(false);
             return;
         }
-        fading = true;
+        FadeOut();
     }
 
-    void Update()
+    protected override void FadedIn()
     {
-        if (!fading)
+        if (onAlphaFinish != null)
         {
-            return;
-        }
-        canvasGroup.alpha = Mathf.MoveTowards(canvasGroup.alpha, targetAlpha, Time.deltaTime / duration);
-        if (canvasGroup.alpha != targetAlpha)
-        {
-            return;
-        }
-        fading = false;
-        if (targetAlpha > 0f)
-        {
-            if (onAlphaFinish != null)
-            {
-                onAlphaFinish();
-            }
-        }
-        else
-        {
-            gameObject.SetActive(false);
+            onAlphaFinish();
         }
     }
 }

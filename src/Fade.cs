@@ -13,9 +13,9 @@ public class Fade : MonoBehaviour
     public UnityEvent onFinishedFadeIn = new UnityEvent();
     public UnityEvent onFinishedFadeOut = new UnityEvent();
 
-    private CanvasGroup canvasGroup { get { return GetComponent<CanvasGroup>(); } }
-    private float targetAlpha;
-    private bool fading;
+    protected CanvasGroup canvasGroup { get { return GetComponent<CanvasGroup>(); } }
+    protected float targetAlpha;
+    protected bool fading;
 
     public void FadeIn()
     {
@@ -66,12 +66,17 @@ public class Fade : MonoBehaviour
         fading = false;
         if (targetAlpha > 0f)
         {
-            onFinishedFadeIn.Invoke();
+            FadedIn();
         }
         else
         {
             gameObject.SetActive(false);
             onFinishedFadeOut.Invoke();
         }
+    }
+
+    protected virtual void FadedIn()
+    {
+        onFinishedFadeIn.Invoke();
     }
 }
