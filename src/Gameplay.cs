@@ -477,14 +477,17 @@ public partial class Gameplay : MonoBehaviour
         {
             case AppConst.GameMode.Challenge:
                 SetPlayerCar();
+                if (playerCar == null) yield break;
                 ChallengeModeStart();
                 break;
             case AppConst.GameMode.Thief:
                 SetPlayerCar();
+                if (playerCar == null) yield break;
                 ThiefModeStart();
                 break;
             case AppConst.GameMode.Police:
                 SetPlayerCar();
+                if (playerCar == null) yield break;
                 PoliceModeStart();
                 break;
             // Multiplayer spawns nothing here; the car and mode setup wait for OnLocalJoinedRoom.
@@ -492,6 +495,7 @@ public partial class Gameplay : MonoBehaviour
                 break;
             case AppConst.GameMode.CarTest:
                 SetPlayerCar();
+                if (playerCar == null) yield break;
                 CarTestModeStart();
                 break;
         }
@@ -565,12 +569,17 @@ public partial class Gameplay : MonoBehaviour
     private bool savedPlayerPrefs = false;
     /// <summary>
     /// Saves on pause because a paused mobile app may be killed without unloading the scene.
+    /// Resuming clears the skip that the save on pause arms, so the save on leaving still runs.
     /// </summary>
     private void OnApplicationPause(bool paused)
     {
         if (paused)
         {
             SavePlayerPrefs();
+        }
+        else
+        {
+            savedPlayerPrefs = false;
         }
     }
     #endregion MonoBehaviour

@@ -99,12 +99,13 @@ public partial class Gameplay : MonoBehaviour
     }
 
     /// <summary>
-    /// Distance and time are global. Chase counters are loaded only for the active chase mode.
+    /// Distance, time and the stored credits are global. Chase counters are loaded only for the active chase mode.
     /// </summary>
     private void LoadMetrics()
     {
         totalDistance = PlayerPrefsObject.totalDistance();
         elapsedTime = PlayerPrefsObject.elapsedTime();
+        currentCredits = PlayerPrefsObject.credits();
 
         switch (gameMode)
         {

@@ -118,6 +118,29 @@ public class GameTests
     }
 
     [Fact]
+    public void AModeWithNoCarSelectedGoesToTheMenuAndKeepsTheStoredCredits()
+    {
+        Host.Start(NewPath());
+        Assert.Equal("", Host.Do("play Thief"));
+        Assert.Equal("", Host.Do("step 5"));
+        Assert.StartsWith("scene " + MenuScene.sceneName + "\n", Host.Do("screen").Replace("\r", ""));
+        Assert.Equal(GameSettings.startingCredits, PlayerPrefsObject.credits());
+    }
+
+    [Fact]
+    public void WhatIsEarnedAfterAPauseIsSavedOnLeaving()
+    {
+        var gameplay = Play();
+        Host.Do("pause");
+        Host.Do("resume");
+        Pick(gameplay, "GoldCoin2");
+        Host.Do("press PauseButton");
+        Host.Do("press ExitButton");
+        Host.Do("step 5");
+        Assert.Equal(GameSettings.startingCredits + GameSettings.creditsByCollectableItemGold, PlayerPrefsObject.credits());
+    }
+
+    [Fact]
     public void Hud_ShowsSpeedGearRpmDistanceTimeAndTheMapFollowsTheCar()
     {
         var gameplay = Play();
