@@ -27,9 +27,11 @@ public class VehicleThiefAI : VehicleAI
     public float escapeSpeed = 40f;
 
     /// <summary>
-    /// While escaping, the thief turns back once its target is this many metres ahead on its way.
+    /// While escaping, the thief turns back once its target is this many metres ahead on its way,
+    /// and no more than turnBackAngle degrees off it.
     /// </summary>
     public float turnBackDistance = 10f;
+    public float turnBackAngle = 30f;
 
     public State thiefState { get; private set; }
 
@@ -72,7 +74,8 @@ public class VehicleThiefAI : VehicleAI
         {
             // The target is ahead on the way: run the other way along the spline.
             Vector3 way = point - spline.transform.TransformPoint(nearest);
-            if (Vector3.Dot(way.normalized, target.position - transform.position) > turnBackDistance)
+            Vector3 toTarget = target.position - transform.position;
+            if (Vector3.Dot(way.normalized, toTarget) > turnBackDistance && Vector3.Angle(way, toTarget) < turnBackAngle)
             {
                 direction = -direction;
                 point = PointAhead(spline, transform.position, direction, out tf, out nearest);

@@ -154,6 +154,19 @@ public class PoliceTests
     }
 
     [Fact]
+    public void Escape_ThiefFleesRoundACornerFromAPoliceCarOffToOneSide()
+    {
+        Play();
+        Car thief = Park(new Vector3(-120, .4f, -100));
+        Touch(thief);
+        thief.thiefAI.enabled = true;
+        // The police car stands off to one side of the corner at (-120, -120): the thief keeps fleeing along its road and is lost.
+        Away(new Vector3(121, .4f, -88));
+        Host.Do("run 10");
+        Assert.Equal("0/1(0%)", gameplay.policeCountsText.text);
+    }
+
+    [Fact]
     public void Outcomes_CatchPaysLevelBonusAndLevelsUp_EscapeTakesLoseCreditsAndLevelsDown()
     {
         Play();
