@@ -7,6 +7,7 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
 
@@ -68,14 +69,9 @@ public static class Host
         var target = Active().FirstOrDefault(g => g.name == name && (g.GetComponent<Button>() != null || g.GetComponent<Toggle>() != null));
         if (target == null) return "no button: " + name;
         var button = target.GetComponent<Button>();
-        if (button != null)
-        {
-            if (!button.interactable) return "not interactable: " + name;
-            button.onClick.Invoke();
-        }
-        else target.GetComponent<Toggle>().isOn = !target.GetComponent<Toggle>().isOn;
-        Engine.Step();
-        return Errors();
+        if (button != null && !button.interactable) return "not interactable: " + name;
+        var toggle = target.GetComponent<Toggle>();
+        return Handle(() => { if (button != null) button.onClick.Invoke(); else toggle.isOn = !toggle.isOn; });
     }
 
     /// Moves the active slider or dropdown whose object has this name to the value (a dropdown: an option's index).
@@ -83,9 +79,25 @@ public static class Host
     {
         var target = Active().FirstOrDefault(g => g.name == name && (g.GetComponent<Slider>() != null || g.GetComponent<Dropdown>() != null));
         if (target == null) return "no slider or dropdown: " + name;
-        if (target.GetComponent<Slider>() != null) target.GetComponent<Slider>().value = value;
-        else target.GetComponent<Dropdown>().value = (int)value;
+        return Handle(() =>
+        {
+            if (target.GetComponent<Slider>() != null) target.GetComponent<Slider>().value = value;
+            else target.GetComponent<Dropdown>().value = (int)value;
+        });
+    }
+
+    /// Calls a control's handlers as the engine does: what they throw is reported and the game goes
+    /// on; a scene load they start runs the frames it takes.
+    static string Handle(Action handlers)
+    {
+        bool loaded = false;
+        Action<Scene, LoadSceneMode> onLoaded = (scene, mode) => loaded = true;
+        SceneManager.sceneLoaded += onLoaded;
+        try { handlers(); }
+        catch (Exception e) { Engine.exceptions.Add(e); }
         Engine.Step();
+        SceneManager.sceneLoaded -= onLoaded;
+        if (loaded) Settle();
         return Errors();
     }
 

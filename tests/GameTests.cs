@@ -108,13 +108,19 @@ public class GameTests
         Assert.Equal(gameplay.elapsedTime, PlayerPrefsObject.elapsedTime());
         Host.Do("resume");
 
-        // Past the bounds the car is stopped and put back at the origin.
+        // Past the bounds the car is stopped and put back at the origin; settled, it picks up a coin in its way.
         Put(car, 0, 243);
         car.controller.cachedRigidbody.velocity = Vector3.forward * 10f;
         Host.Do("release Vertical");
         Host.Do("step 2");
-        Assert.Equal(new Vector3(0, 1.5f, 0), car.transform.position);
+        Assert.Equal(Vector3.zero, VectorHelper.YZero(car.transform.position));
         Assert.Equal(0f, car.speed);
+        Host.Do("run 1");
+        Assert.Equal(.4f, car.transform.position.y, 3);
+        Find("GoldCoin2").transform.position = new Vector3(0, .5f, 10);
+        Host.Do("hold Vertical 1");
+        Host.Do("run 3");
+        Assert.Null(Find("GoldCoin2"));
     }
 
     [Fact]

@@ -19,7 +19,8 @@ public class MultiplayerTests
     static Gameplay Play()
     {
         Host.Do("garage Normal Multiplayer");
-        Host.Do("press PlayButton");
+        // Clicked without the frames a press runs for the scene load, so the connection is caught on its way.
+        GameObject.Find("PlayButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
         return WaitForConnection();
     }
 

@@ -143,8 +143,9 @@ public static partial class Scenes
         manager.steeringAssistSlider = Aid(pause, "SteeringAssist", out manager.steeringAssistValueText, manager.SteeringAssist, manager.RestoreDefaultSteeringAssist);
         GameButton(pause, "MapButton", manager.SwitchMapPanel);
         GameButton(pause, "GaugeButton", manager.SwitchGaugePanel);
-        Switches(pause, "KmhToggle", gameplay.KmhUnitToggle, "MPHToggle", gameplay.MPHUnitToggle);
-        Switches(pause, "TouchToggle", on => { if (on) gameplay.SetSteeringMode(0); }, "TiltToggle", on => { if (on) gameplay.SetSteeringMode(1); });
+        Switches(pause, "KmhToggle", gameplay.KmhUnitToggle, "MPHToggle", gameplay.MPHUnitToggle, PlayerPrefsObject.unit() == 1);
+        Switches(pause, "TouchToggle", on => { if (on) gameplay.SetSteeringMode(0); }, "TiltToggle", on => { if (on) gameplay.SetSteeringMode(1); },
+            PlayerPrefsObject.steeringMode() == VehicleETCInput.SteeringMode.Tilt);
         GameButton(pause, "ResumeButton", manager.Resume);
         GameButton(pause, "ExitButton", manager.Exit);
         manager.mipmapsAtlasTexture = new Texture2D { name = "atlas" };
@@ -232,14 +233,13 @@ public static partial class Scenes
         return slider;
     }
 
-    // Two toggles of one group, the first on: turning one on turns the other off.
-    static void Switches(Transform parent, string a, UnityAction<bool> onA, string b, UnityAction<bool> onB)
+    // Two toggles of one group, starting with the saved one on.
+    static void Switches(Transform parent, string a, UnityAction<bool> onA, string b, UnityAction<bool> onB, bool secondOn)
     {
         Toggle first = Ui<Toggle>(parent, a), second = Ui<Toggle>(parent, b);
-        first.isOn = true;
-        first.onValueChanged.AddListener(on => { if (on) second.isOn = false; });
+        first.group = second.group = Ui<ToggleGroup>(parent, a + "Group");
+        (secondOn ? second : first).isOn = true;
         first.onValueChanged.AddListener(onA);
-        second.onValueChanged.AddListener(on => { if (on) first.isOn = false; });
         second.onValueChanged.AddListener(onB);
     }
 }

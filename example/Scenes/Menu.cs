@@ -34,24 +34,30 @@ public static partial class Scenes
         options.fxToggle.onValueChanged.AddListener(options.SetFX);
         MenuButton(options.transform, "QualityButton").onClick.AddListener(options.ToggleQualityGraphics);
         LocalizationManager.OnLocalizeEvent += options.UpdateGraphicsQualityToggleTooltip;
-        // Units: one dropdown standing for the two unit toggles, each handler told whether its unit is on.
+        // Units: one dropdown standing for the two unit toggles, each handler told whether its unit is on;
+        // it and the steering dropdown start at the saved value.
         var units = Host.Child(options.transform, "UnitDropdown", typeof(Dropdown), typeof(LocalizeDropdown));
-        units.GetComponent<LocalizeDropdown>()._Terms.AddRange(new[] { "KMH", "MPH" });
+        var unitTerms = new List<string> { "KMH", "MPH" };
+        units.GetComponent<LocalizeDropdown>()._Terms.AddRange(unitTerms);
+        units.GetComponent<Dropdown>().AddOptions(unitTerms);
+        units.GetComponent<Dropdown>().value = PlayerPrefsObject.unit();
         units.GetComponent<Dropdown>().onValueChanged.AddListener(i => { options.KmhUnitToggle(i == 0); options.MPHUnitToggle(i == 1); });
         var steering = Host.Child(options.transform, "SteeringDropdown", typeof(LocalizationDropdownOptions)).GetComponent<Dropdown>();
         steering.GetComponent<LocalizationDropdownOptions>().modifier = Localize.TermModification.ToUpperFirst;
         steering.AddOptions(new List<string> { "TOUCH", "TILT" });
+        steering.value = (int)PlayerPrefsObject.steeringMode();
         steering.onValueChanged.AddListener(options.SetSteeringMode);
         MenuButton(options.transform, "CloseOptionsButton").onClick.AddListener(options.Close);
         MenuButton(menu, "OptionsButton").onClick.AddListener(options.Show);
         options.gameObject.SetActive(false);
 
-        // Languages: a toggle per language of the table, the dropdown of all languages, and on the menu a button per language.
-        GameObject languages = Host.Child(canvas, "LanguagesPanel", typeof(LanguageSelector));
+        // Languages: a toggle per language of the table, in one group, the dropdown of all languages, and on the menu a button per language.
+        GameObject languages = Host.Child(canvas, "LanguagesPanel", typeof(LanguageSelector), typeof(ToggleGroup));
         foreach (string name in LocalizationManager.GetAllLanguages())
         {
             var set = Host.Child(languages.transform, name, typeof(SetLanguage), typeof(Toggle)).GetComponent<SetLanguage>();
             set._Language = name;
+            set.GetComponent<Toggle>().group = languages.GetComponent<ToggleGroup>();
             set.GetComponent<Toggle>().onValueChanged.AddListener(on => { if (on) set.ApplyLanguage(); });
         }
         Host.Child(languages.transform, "LanguageDropdown", typeof(Dropdown), typeof(SetLanguageDropdown));

@@ -28,7 +28,8 @@ namespace EVP
 
 		public GroundMaterialManager m_groundMaterialManager;
 
-		const float Gravity = 9.81f, WheelBase = 2.5f;
+		// RideHeight: where the car stands on its wheels over the flat ground (y = 0), as the game places it.
+		const float Gravity = 9.81f, WheelBase = 2.5f, RideHeight = .4f;
 		Rigidbody rb;
 
 		public Rigidbody cachedRigidbody { get { if (rb == null) rb = GetComponent<Rigidbody>(); return rb; } }
@@ -61,7 +62,10 @@ namespace EVP
 				yawRate = Mathf.Clamp(yawRate, -grip / Mathf.Abs(v), grip / Mathf.Abs(v));
 			transform.rotation = Quaternion.AngleAxis(yawRate * Mathf.Rad2Deg * dt, Vector3.up) * transform.rotation;
 
-			body.velocity = transform.forward * v + Vector3.up * body.velocity.y;
+			// Gravity: a car above the ground falls until it stands on it, and never sinks below.
+			float y = transform.position.y;
+			float vy = y > RideHeight ? Mathf.Max(body.velocity.y - Gravity * dt, (RideHeight - y) / dt) : Mathf.Max(body.velocity.y, 0f);
+			body.velocity = transform.forward * v + Vector3.up * vy;
 		}
 	}
 }

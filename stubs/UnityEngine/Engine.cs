@@ -274,11 +274,12 @@ namespace UnityEngine
             int result = -1;
             for (int i = 1; i + 4 < il.Length; i++)
             {
-                if (il[i] != 0x80) continue; // stsfld
-                FieldInfo target;
-                try { target = t.Module.ResolveField(BitConverter.ToInt32(il, i + 1), t.IsGenericType ? t.GetGenericArguments() : null, null); }
+                if (il[i] != 0x80 && il[i] != 0x28) continue; // stsfld, or a call of an auto-property's setter
+                MemberInfo target;
+                try { target = t.Module.ResolveMember(BitConverter.ToInt32(il, i + 1), t.IsGenericType ? t.GetGenericArguments() : null, null); }
                 catch (Exception) { continue; }
-                if (target == null || target.Name != f.Name || target.DeclaringType.Name != f.DeclaringType.Name) continue;
+                string name = target is MethodInfo m && m.Name.StartsWith("set_") ? "<" + m.Name.Substring(4) + ">k__BackingField" : target?.Name;
+                if (target == null || name != f.Name || target.DeclaringType.Name != f.DeclaringType.Name) continue;
                 byte op = il[i - 1];
                 result = op == 0x14 || op == 0x16 ? 0 : op == 0x17 ? 1 : -2;
             }

@@ -22,12 +22,13 @@ namespace UnityEngine.UI
         public Text captionText { get; set; }
         public DropdownEvent onValueChanged { get; set; } = new DropdownEvent();
 
-        // The chosen index; -1 (nothing chosen) is kept as given.
+        // The chosen index, kept within the options; -1 (nothing chosen) is kept as given.
         public int value
         {
             get { return m_Value; }
             set
             {
+                value = Mathf.Clamp(value, -1, options.Count - 1);
                 if (value == m_Value) return;
                 m_Value = value;
                 RefreshShownValue();
