@@ -36,12 +36,12 @@ public static partial class Scenes
         LocalizationManager.OnLocalizeEvent += options.UpdateGraphicsQualityToggleTooltip;
         // Units: one dropdown standing for the two unit toggles, each handler told whether its unit is on;
         // it and the steering dropdown start at the saved value.
-        var units = Host.Child(options.transform, "UnitDropdown", typeof(Dropdown), typeof(LocalizeDropdown));
+        var units = Host.Child(options.transform, "UnitDropdown", typeof(Dropdown), typeof(LocalizeDropdown)).GetComponent<Dropdown>();
         var unitTerms = new List<string> { "KMH", "MPH" };
         units.GetComponent<LocalizeDropdown>()._Terms.AddRange(unitTerms);
-        units.GetComponent<Dropdown>().AddOptions(unitTerms);
-        units.GetComponent<Dropdown>().value = PlayerPrefsObject.unit();
-        units.GetComponent<Dropdown>().onValueChanged.AddListener(i => { options.KmhUnitToggle(i == 0); options.MPHUnitToggle(i == 1); });
+        units.AddOptions(unitTerms);
+        units.value = PlayerPrefsObject.unit();
+        units.onValueChanged.AddListener(i => { options.KmhUnitToggle(i == 0); options.MPHUnitToggle(i == 1); });
         var steering = Host.Child(options.transform, "SteeringDropdown", typeof(LocalizationDropdownOptions)).GetComponent<Dropdown>();
         steering.GetComponent<LocalizationDropdownOptions>().modifier = Localize.TermModification.ToUpperFirst;
         steering.AddOptions(new List<string> { "TOUCH", "TILT" });
