@@ -18,6 +18,9 @@ public class ComponentTests
     public void Timer_RunsThreadCallbacksInUpdate_StopEndsInterval()
     {
         Engine.Reset();
+        // The timers' callbacks need a free pool thread, and this test holds one while it sleeps.
+        ThreadPool.GetMinThreads(out int workers, out int ports);
+        ThreadPool.SetMinThreads(Math.Max(workers, 8), ports);
         int main = Environment.CurrentManagedThreadId, ticks = 0;
         var threads = new List<int>();
         Timer.Timeout(() => threads.Add(Environment.CurrentManagedThreadId), 10);
