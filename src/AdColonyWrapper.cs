@@ -122,6 +122,8 @@ public class AdColonyWrapper : IAd
             if (rewardedCachedCallback != null)
             {
                 rewardedCachedCallback(true);
+                // Answered: a later failure or another zone's grant must not reach it again.
+                rewardedCachedCallback = null;
             }
         }
         else

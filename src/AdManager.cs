@@ -18,9 +18,7 @@ public class AdManager : MonoBehaviour
         {
             if (_instance == null)
             {
-                // Creates the component with new rather than AddComponent, so it has no GameObject
-                // and Unity callbacks never run on it.
-                _instance = new AdManager();
+                _instance = new GameObject(typeof(AdManager).Name).AddComponent<AdManager>();
             }
             return _instance;
         }

@@ -16,8 +16,6 @@ public class ChallengeLoadingPanel : MonoBehaviour
         set { if(progressBarImage != null) progressBarImage.fillAmount = Mathf.Clamp01(value); }
     }
 
-    UnityEngine.Events.UnityAction callback;
-
     /// <summary>
     /// Moves the panel to the end of the sibling list so it draws over other UI in the same canvas.
     /// </summary>
@@ -32,6 +30,7 @@ public class ChallengeLoadingPanel : MonoBehaviour
         if(onFinishedFadeInCallback != null) {
             // The callback removes itself after one run, so repeated Show calls do not pile up
             // handlers; the progress passed in is applied only after the fade-in.
+            UnityEngine.Events.UnityAction callback = null;
             callback        = delegate{
                 progressBarValue = progress;
                 
@@ -47,6 +46,7 @@ public class ChallengeLoadingPanel : MonoBehaviour
     public void Hide(System.Action onFinishedFadeOutCallback)
     {
         if(onFinishedFadeOutCallback != null) {
+            UnityEngine.Events.UnityAction callback = null;
             callback        = delegate{
                 onFinishedFadeOutCallback();
 

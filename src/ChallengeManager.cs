@@ -124,7 +124,7 @@ public class ChallengeManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Every challenge except the given one is toggled, but all map markers are, so the active
+    /// Every challenge except the given one is toggled, but every map marker there is, so the active
     /// challenge's marker is hidden during play too.
     /// </summary>
     void ActivateChallenges(Challenge active, bool value)
@@ -134,6 +134,9 @@ public class ChallengeManager : MonoBehaviour
                 GameObjectHelper.Activate(challenges[i], value);
             }
 
+            if (challenges[i].mapMarker == null) {
+                continue;
+            }
             if(value) {
                 challenges[i].mapMarker.Show();       
             } else

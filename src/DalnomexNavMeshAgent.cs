@@ -166,12 +166,10 @@ public class DalnomexNavMeshAgent : MonoBehaviour
 
 	/// <summary>
 	/// Vector3.zero is treated as "no target": the agent is not asked to move, yet the path copy is
-	/// still refreshed from the agent's current path.
+	/// still refreshed from the agent's current path. A target the agent rejects returns false.
 	/// </summary>
 	public virtual bool SetDestination(Vector3 target)
 	{
-		// flag starts true and is never set false, so this method always returns true even when
-		// the agent rejects the target.
 		bool flag = true;
 		bool flag2 = target != Vector3.zero;
 		if (flag2)
@@ -181,6 +179,10 @@ public class DalnomexNavMeshAgent : MonoBehaviour
 			if (flag4)
 			{
 				flag = true;
+			}
+			else
+			{
+				flag = false;
 			}
 		}
 		bool flag5 = flag;

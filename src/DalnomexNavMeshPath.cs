@@ -61,15 +61,14 @@ public class DalnomexNavMeshPath
 
 	public virtual void Clear()
 	{
-		// Only corners are emptied; length keeps its old value until the next Add or import resets
-		// it.
 		this.corners.Clear();
+		this.length = 0f;
 	}
 
 	public virtual void NavMeshPathToPath(NavMeshPath navMeshPath)
 	{
 		this.Clear();
-		// Paths with fewer than two corners leave this path empty and length unchanged.
+		// Paths with fewer than two corners leave this path empty, with a length of 0.
 		bool flag = navMeshPath == null || navMeshPath.corners == null || navMeshPath.corners.Length < 2;
 		if (!flag)
 		{

@@ -14,6 +14,11 @@ public class FacebookDailyInviteButton : ScheduledRewardButton
         button.interactable = false;
         // The button stays disabled even when the reward is not allowed.
         if (!allowed) return;
-        Save();
+        FacebookManager.InviteFriends(ProjectData.fb_share_link_url, (result) =>
+        {
+            // As for the share: paid once the invite is sent, else the button is enabled again.
+            if (result.success && !result.cancelled) Save();
+            else button.interactable = true;
+        });
     }
 }

@@ -35,7 +35,7 @@ public class FacebookDailyShareButton : ScheduledRewardButton
     {
         button.interactable = false;
         if (!allowed) return;
-        Save();
+        FacebookManager.LoginAndShareLink(ProjectData.fb_share_link_url, OnFBSharePlayStoreLinkComplete);
     }
 
     void OnFBSharePlayStoreLinkComplete(FacebookManager.Result result)

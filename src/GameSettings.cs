@@ -504,8 +504,8 @@ public class GameSettings : MonoBehaviour {
         {
             // The saved level string is parsed as a fraction in 0..1 and moved one step of
             // 1/levels: down after a loss, up after a win. For example, levels = 10, saved "0.40"
-            // and won gives 0.50.
-            level = float.Parse(gameLevel.level) + (!gameLevel.won ? -levelPercentage : levelPercentage);
+            // and won gives 0.50. It was written in the culture of its day, so "0,40" reads the same.
+            level = float.Parse(gameLevel.level.Replace(',', '.'), System.Globalization.CultureInfo.InvariantCulture) + (!gameLevel.won ? -levelPercentage : levelPercentage);
         }
         else
         {

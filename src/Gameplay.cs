@@ -392,8 +392,8 @@ public partial class Gameplay : MonoBehaviour
                 photonManager.Connect();
             }
             SceneManager.sceneLoaded -= OnCityAdditiveSceneLoaded;
+            citySceneLoaded = true;
         }
-        citySceneLoaded = true;
     }
 
     /// <summary>

@@ -116,7 +116,7 @@ public partial class Gameplay : MonoBehaviour
 					if (Time.time > timeToEscapeTimeout)
 					{
 						catchingTimeout = 0f;
-						EndChase(ThiefModeResult.Catched);
+						EndChase(ThiefModeResult.Escape);
 						escapingPanel.FadeIn();
 					}
 				}
@@ -164,7 +164,7 @@ public partial class Gameplay : MonoBehaviour
 			{
 				isCatching = false;
 				catchingTimeout = 0f;
-				EndChase(ThiefModeResult.Escape);
+				EndChase(ThiefModeResult.Catched);
 				catchingPanel.FadeIn();
 			}
 		}

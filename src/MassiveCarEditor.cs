@@ -118,6 +118,35 @@ public class MassiveCarEditor : MonoBehaviour {
 				v.aeroDrag = aeroDrag;
 				v.aeroDownforce = aeroDownforce;
 			}
+			
+			// Vehicle Balance
+			if (applyBalances) {
+				v.driveBalance = driveBalance;
+				v.brakeBalance = brakeBalance;
+				v.tireFrictionBalance = tireFrictionBalance;
+				v.aeroBalance = aeroBalance;
+				v.handlingBias = handlingBias;
+			}
+			
+			// Motor
+			if (applyMotor) {
+				v.maxDriveForce = maxDriveForce;
+				v.forceCurveShape = forceCurveShape;
+				v.maxDriveSlip = maxDriveSlip;
+				v.driveForceToMaxSlip = driveForceToMaxSlip;
+			}
+			
+			// Driving Aids
+			if (applyDrivingAids) {
+				v.tractionControl = tractionControl;
+				v.tractionControlRatio = tractionControlRatio;
+				v.brakeAssist = brakeAssist;
+				v.brakeAssistRatio = brakeAssistRatio;
+				v.steeringLimit = steeringLimit;
+				v.steeringLimitRatio = steeringLimitRatio;
+				v.steeringAssist = steeringAssist;
+				v.steeringAssistRatio = steeringAssistRatio;
+			}
 		}
 	}	
 }

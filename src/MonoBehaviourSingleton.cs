@@ -73,7 +73,8 @@ public abstract class MonoBehaviourSingleton<T> : MonoBehaviour where T : MonoBe
 
     protected virtual void OnDestroy()
     {
-        // Any instance being destroyed clears the slot, including a rejected duplicate.
+        // Only the registered instance clears the slot; a rejected duplicate leaves it.
+        if (_instance != this) return;
         _instance = null;
         isDestroyed = true;
     }

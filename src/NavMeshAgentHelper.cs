@@ -75,8 +75,8 @@ public static class NavMeshAgentHelper
     }
     
     /// <summary>
-    /// Returns desiredVelocity in transform's local space, flattened and normalized. Returns zero
-    /// when transform is null or the velocity is zero.
+    /// Returns desiredVelocity in transform's local space, flattened (with ignoreY) and normalized.
+    /// Returns zero when transform is null or the velocity is zero.
     /// </summary>
     public static Vector3 NormalizedDesiredVelocity(this NavMeshAgent agent, Transform transform = null, bool ignoreY = true)
     {
@@ -89,9 +89,9 @@ public static class NavMeshAgentHelper
         
         if(velocity != Vector3.zero)
         {    
-            // A purely vertical velocity becomes zero here, and Normalize leaves a zero vector as
-            // zero.
-            velocity.y = 0 ;
+            // With ignoreY a purely vertical velocity becomes zero here, and Normalize leaves a zero
+            // vector as zero.
+            if (ignoreY) velocity.y = 0 ;
             velocity.Normalize() ;
         }
 

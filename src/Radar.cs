@@ -15,7 +15,7 @@ public class Radar : MonoBehaviour {
 		public Image marker;
 	}
 	
-	RawImage baseImage;
+	Image baseImage;
 	List <RadarMarker> markers = new List<RadarMarker>();
 	public bool radial = true;
 	
@@ -26,9 +26,7 @@ public class Radar : MonoBehaviour {
 	RadarMarker marker;
 	
 	void Awake () {
-		// Image is required, but a RawImage is fetched here, so baseImage is null unless a
-		// RawImage is also present.
-		baseImage = GetComponent<RawImage>();
+		baseImage = GetComponent<Image>();
 	}
 	
 	void Update () {
@@ -65,7 +63,7 @@ public class Radar : MonoBehaviour {
 				}
 			} else {
 				// remove
-				Destroy(marker.marker);
+				Destroy(marker.marker.gameObject);
 				// i is decremented after RemoveAt so the next element is not skipped.
 				markers.RemoveAt(i);
 				i--;
@@ -103,7 +101,7 @@ public class Radar : MonoBehaviour {
 		RadarMarker marker = markers.Find(m => m.tr == t);
 		
 		if (marker != null) {
-			// This removes only the list entry; the marker image object is left in place.
+			Destroy(marker.marker.gameObject);
 			markers.Remove(marker);
 		}
 	}

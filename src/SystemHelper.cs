@@ -7,12 +7,12 @@ using UnityEngine;
 public static class SystemHelper
 {
     /// <summary>
-    /// Builds a new AndroidJavaObject on every read.
+    /// Builds a new AndroidJavaObject on every read and releases it after the call.
     /// </summary>
     public static string deviceId
     {
         get{
-            AndroidJavaObject clsBuild = new AndroidJavaObject("android.telephony.TelephonyManager");
+            using (AndroidJavaObject clsBuild = new AndroidJavaObject("android.telephony.TelephonyManager"))
             return clsBuild.Call<string>("getDeviceId");
         }
     }

@@ -27,6 +27,8 @@ public class Timer : MonoBehaviour
 				
 								if(_instance == null) {
 										GameObject container = new GameObject("Timer");
+										// Kept across scene loads, so the timers it holds can still be stopped.
+										DontDestroyOnLoad(container);
 										_instance = container.AddComponent<Timer>();
 								}
 

@@ -143,6 +143,7 @@ public class ChallengeTests
     public void Practice_RacesAloneWithNoLapLimitAndNoPay()
     {
         Play();
+        G.challengeManager.challenges[1].mapMarker = null; // a challenge with no map marker
         Drive(Entry);
         Start("ChallengePracticeButton");
         Assert.Single(RC.raceDrivers);

@@ -15,9 +15,9 @@ using Object = UnityEngine.Object;
 public class ComponentTests
 {
     [Fact]
-    public void Timer_RunsThreadCallbacksInUpdate_StopEndsInterval()
+    public void Timer_RunsThreadCallbacksInUpdate_KeptOverSceneLoads_StopEndsInterval()
     {
-        Engine.Reset();
+        Host.Start(Directory.CreateTempSubdirectory("comp").FullName);
         // The timers' callbacks need a free pool thread, and this test holds one while it sleeps.
         ThreadPool.GetMinThreads(out int workers, out int ports);
         ThreadPool.SetMinThreads(Math.Max(workers, 8), ports);
@@ -31,6 +31,12 @@ public class ComponentTests
         Assert.True(ticks > 1);
         Assert.True(threads.Count > ticks);
         Assert.All(threads, t => Assert.Equal(main, t));
+
+        Host.Do("menu");
+        int loaded = ticks;
+        Thread.Sleep(60);
+        Engine.Step();
+        Assert.True(ticks > loaded);
 
         Timer.Stop(interval);
         Thread.Sleep(30);
@@ -219,6 +225,10 @@ public class ComponentTests
         var editor = new GameObject("Editor").AddComponent<MassiveCarEditor>();
         editor.vehicles = cars;
         editor.applyMass = editor.applyCOM = editor.applySpeed = editor.applyDrags = true;
+        editor.applyBalances = editor.applyMotor = editor.applyDrivingAids = true;
+        editor.driveBalance = 0.2f;
+        editor.maxDriveForce = 3000;
+        editor.tractionControl = true;
         editor.mass = 900;
         editor.centerOfMassPosition = 0.3f;
         editor.maxSpeedForward = 50;
@@ -232,6 +242,7 @@ public class ComponentTests
             Assert.Equal(0.3f, car.centerOfMassPosition);
             Assert.Equal(50f, car.maxSpeedForward);
             Assert.Equal(2f, car.aeroDrag);
+            Assert.Equal((0.2f, 3000f, true), (car.driveBalance, car.maxDriveForce, car.tractionControl));
             Assert.Equal(friction, car.tireFriction);
         }
     }
@@ -276,6 +287,11 @@ public class ComponentTests
         Engine.Step();
         Assert.Equal("", console.text);
 
+        // A second console going does not clear the one in use.
+        Object.Destroy(new GameObject("Second", typeof(DebugUIConsole)));
+        Engine.Step();
+        Assert.False(DebugUIConsole.isDestroyed);
+
         var output = new StringWriter();
         TextWriter stdout = Console.Out;
         bool log = Engine.logToConsole;
@@ -284,5 +300,19 @@ public class ComponentTests
         try { Debugger.Log("hidden"); Debugger.LogWarning("hidden"); }
         finally { Console.SetOut(stdout); Engine.logToConsole = log; }
         Assert.Equal("", output.ToString());
+    }
+
+    [Fact]
+    public void ChallengeLoadingPanel_HideFromTheShowCallback_EachCallbackRunsOnce()
+    {
+        Engine.Reset();
+        var panel = new GameObject("Loading").AddComponent<ChallengeLoadingPanel>();
+        panel.fade = panel.gameObject.AddComponent<Fade>();
+        int shown = 0, hidden = 0;
+        panel.Show(() => { shown++; panel.Hide(() => hidden++); }, 0f);
+        Engine.Run(2);
+        panel.Show(null, 0f);
+        Engine.Run(2);
+        Assert.Equal((1, 1), (shown, hidden));
     }
 }

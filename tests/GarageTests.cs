@@ -3,6 +3,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using Facebook.Unity;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -168,6 +169,23 @@ public class GarageTests
         Credits(18500);
         Assert.False(Object.FindObjectOfType<DailyRewardedVideoButton>().button.interactable);
         Assert.False(Object.FindObjectOfType<FacebookDailyInviteButton>().button.interactable);
+    }
+
+    [Fact]
+    public void DailyShareAndInvite_PaidOnlyOnceSent()
+    {
+        Start();
+        Do("garage Normal");
+        Object.FindObjectOfType<Garage>().fbDailyShareButton.gameObject.SetActive(true); // the garage hides it
+        FB.ResetStandIn();
+        FacebookManager.Login(loggedIn => { });
+        FB.answer = FB.Answer.Cancelled;
+        Do("step 1", "press FacebookDailyShareButton", "press FacebookDailyInviteButton");
+        Credits(5000);
+        FB.answer = FB.Answer.Done;
+        Do("press FacebookDailyShareButton", "press FacebookDailyInviteButton");
+        Credits(14000);
+        FB.ResetStandIn();
     }
 
     [Theory]

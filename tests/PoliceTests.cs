@@ -104,7 +104,17 @@ public class PoliceTests
         Assert.False(gameplay.thiefStaminiaBar.gameObject.activeSelf);
         Host.Do("run 1.1");
         Assert.False(gameplay.thiefCatchedSplashScreen.gameObject.activeSelf);
+
+        // The caught thief's radar marker is gone with it; a removed marker goes too.
+        Touch(next);
+        Host.Do("step 1");
+        Assert.Equal(1, RadarMarkers());
+        gameplay.radar.RemoveMarker(next.transform);
+        Host.Do("step 1");
+        Assert.Equal(0, RadarMarkers());
     }
+
+    int RadarMarkers() { return gameplay.radar.gameObject.GetComponentsInChildren<Transform>(true).Count(t => t.name == "RadarMarker(Clone)"); }
 
     [Fact]
     public void Stamina_HitCostsByImpactSpeed_ContactDrainsPerSecond()

@@ -1,6 +1,7 @@
 // Thief mode (issue 5): police patrol, speeding seen by the police, chases, escapes and catches.
 // The player drives the class B Sedan (bonus |2 - 3| = 1); the police level starts at 0.25 (shown 5).
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -129,6 +130,7 @@ public class ThiefTests
         // Out of sight after the minimum chase time, for timeToEscape: escaped.
         Drive(player, 200, 200, 0, 0);
         int credits = RunToEnd(gameplay);
+        Assert.False(gameplay.restoringAfterChase);
         Assert.InRange(gameplay.currentChaseElapsedTime, 3, 3.5f);
         Assert.Contains("text Canvas/EscapingPanel/EscapingText: You escaped!", Host.Do("screen"));
         Assert.All(police, p => Assert.Equal(VehiclePoliceAI.State.Patrol, p.policeAI.policeState));
@@ -152,6 +154,7 @@ public class ThiefTests
         Assert.Equal(Chase, gameplay.thiefModeState);
         Park(police[0], 200, 208, 180);
         credits = RunToEnd(gameplay);
+        Assert.True(gameplay.restoringAfterChase);
         Assert.InRange(gameplay.currentChaseElapsedTime, 3, 3.5f);
         Assert.Contains("text Canvas/CatchingPanel/CatchingText: Caught by the police!", Host.Do("screen"));
         Host.Do("run 2.6");
@@ -242,5 +245,24 @@ public class ThiefTests
         Assert.Equal("5", gameplay.levelText.text);
         Assert.True(gameplay.levelDown.gameObject.activeSelf);
         Assert.Equal("1/2(50%)", gameplay.thiefCountsText.text);
+    }
+
+    [Fact]
+    public void SavedLevel_ReadsTheSameWhateverTheCulture()
+    {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        try
+        {
+            foreach (string name in new[] { "en", "es" })
+            {
+                CultureInfo.CurrentCulture = new CultureInfo(name);
+                foreach (string saved in new[] { "0.40", "0,40" })
+                {
+                    GameSettings.GetLevel(new GameSettings.GameLevel { level = saved, won = true }, 20, 5, 1, 2, .5f, .9f, out float level, out _, out _);
+                    Assert.Equal(.45f, level, 3);
+                }
+            }
+        }
+        finally { CultureInfo.CurrentCulture = culture; }
     }
 }

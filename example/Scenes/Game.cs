@@ -86,7 +86,6 @@ public static partial class Scenes
         gameplay.policeCarMarker = Template(canvas, "PoliceCarMarker");
         gameplay.challengeRaceMarker = Template(canvas, "ChallengeRaceMarker");
         gameplay.radar = Ui<Radar>(canvas, "Radar");
-        gameplay.radar.gameObject.AddComponent<RawImage>();
         gameplay.radar.markerTemplate = Template(gameplay.radar.transform, "RadarMarker").GetComponent<Image>();
         gameplay.creditsText = Ui<Text>(canvas, "CreditsText");
         gameplay.creditsInfoText = Ui<Text>(canvas, "CreditsInfoText");

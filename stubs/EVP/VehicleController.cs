@@ -13,12 +13,13 @@ namespace EVP
 		public float throttleInput, brakeInput, handbrakeInput, steerInput;
 
 		public float maxSpeedForward = 27.78f, maxSpeedReverse = 12f;
-		public float maxDriveForce = 2000f;
+		public float maxDriveForce = 2000f, maxDriveSlip = 4f, driveForceToMaxSlip = 1000f;
 		[Range(.0001f, .9999f)] public float forceCurveShape = .5f;
 		public float tireFriction = 1f;
 		public float maxSteerAngle = 35f;
 		public float rollingResistance = .05f;
 		public float antiRoll = .2f, aeroDrag, aeroDownforce = 1f;
+		public float driveBalance = .5f, brakeBalance = .5f, tireFrictionBalance = .5f, aeroBalance = .5f, handlingBias = .5f;
 
 		public CenterOfMassMode centerOfMassMode = CenterOfMassMode.Transform;
 		public float centerOfMassPosition = .5f, centerOfMassHeightOffset;
