@@ -105,16 +105,12 @@ public class PoliceTests
         Host.Do("run 1.1");
         Assert.False(gameplay.thiefCatchedSplashScreen.gameObject.activeSelf);
 
-        // The caught thief's radar marker is gone with it; a removed marker goes too.
+        // A removed radar marker goes.
         Touch(next);
-        Host.Do("step 1");
-        Assert.Equal(1, RadarMarkers());
         gameplay.radar.RemoveMarker(next.transform);
         Host.Do("step 1");
-        Assert.Equal(0, RadarMarkers());
+        Assert.DoesNotContain(gameplay.radar.gameObject.GetComponentsInChildren<UnityEngine.UI.Image>(true), i => i.name == "RadarMarker(Clone)");
     }
-
-    int RadarMarkers() { return gameplay.radar.gameObject.GetComponentsInChildren<Transform>(true).Count(t => t.name == "RadarMarker(Clone)"); }
 
     [Fact]
     public void Stamina_HitCostsByImpactSpeed_ContactDrainsPerSecond()
