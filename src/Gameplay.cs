@@ -888,7 +888,7 @@ public partial class Gameplay : MonoBehaviour
                 var thiefPosition = thiefCar.transform.position + Vector3.up * thiefCar.thiefAI.height * 0.5f;
                 var direction = thiefPosition - ray.origin;
                 ray.direction = direction.normalized;
-                bool MyCollider = false;
+                bool thiefInSight = false;
                 RaycastHit hit;
                 if (Physics.Raycast(ray, out hit, direction.magnitude, LayerMask.GetMask(new string[] { "Vehicle", "Building" })))
                 {
@@ -896,13 +896,13 @@ public partial class Gameplay : MonoBehaviour
                     {
                         if (col == hit.collider)
                         {
-                            MyCollider = true;
+                            thiefInSight = true;
                             break;
                         }
                     }
                 }
 
-                if (!MyCollider)
+                if (!thiefInSight)
                 {
                     // 0 means not armed: arm the deadline on the first frame without sight.
                     if (timeToEscapeTimeout == 0f)
@@ -1181,23 +1181,23 @@ public partial class Gameplay : MonoBehaviour
         CurvySpline patrolCircuit;
         CurvySplineSegment randomControlPoint;
 
-        int j = 0;
+        int circuitIndex = 0;
 
         RandomHelper.Seed(RandomHelper.SeedType.Realtime);
 
         for (int i = 0; i < policeCarsNum; i++)
         {
-            patrolCircuit = patrolCircuits[j];
+            patrolCircuit = patrolCircuits[circuitIndex];
 
-            int c = 0;
+            int tries = 0;
 
             // Up to 20 tries to avoid the player's spawn point; after that the last pick is used
             // even if it matches.
             do
             {
                 randomControlPoint = CurvySplineHelper.RandomControlPoint(patrolCircuit);
-                c++;
-            } while (playerCarSpawnTransform == randomControlPoint.transform && c < 20);
+                tries++;
+            } while (playerCarSpawnTransform == randomControlPoint.transform && tries < 20);
 
             randomPoliceCar = allowedPoliceCars[RandomHelper.Range(0, allowedPoliceCars.Length)];
             // Spawned 0.4 m above ground at Y 0, the same height the player uses.
@@ -1220,10 +1220,10 @@ public partial class Gameplay : MonoBehaviour
 
             policeCars.Add(police);
 
-            j++;
-            if (j >= patrolCircuits.Length)
+            circuitIndex++;
+            if (circuitIndex >= patrolCircuits.Length)
             {
-                j = 0;
+                circuitIndex = 0;
             }
         }
 
