@@ -355,8 +355,7 @@ public partial class Gameplay : MonoBehaviour
         // Outside multiplayer the PhotonManager component is removed.
         if (gameMode != AppConst.GameMode.Multiplayer)
         {
-            var pm = FindObjectOfType<PhotonManager>();
-            Destroy(pm);
+            Destroy(FindObjectOfType<PhotonManager>());
         }
         if (gameMode != AppConst.GameMode.Challenge)
         {

@@ -341,8 +341,7 @@ public partial class Gameplay : MonoBehaviour
     {
         if (thiefModeState == ThiefModeState.Free)
         {
-            bool policeCollided = collision.gameObject.GetComponent<Car>() == playerCar;
-            if (policeCollided && startChaseCoroutine == null)
+            if (collision.gameObject.GetComponent<Car>() == playerCar && startChaseCoroutine == null)
             {
                 startChaseCoroutine = StartCoroutine(StartChase());
             }
