@@ -414,9 +414,9 @@ public partial class Gameplay : MonoBehaviour
     {
         MonoBehaviourHelper.SetTimeout(this, () =>
         {
-            int creditsBy = Mathf.RoundToInt(GameSettings.creditsByCatching * opponentLevel) * Mathf.Abs((int)playerCar.carClass - 3);
-            int creditsByPoliceWorldServices = GameSettings.creditsByCatching + creditsBy;
-            SetCredits(creditsByPoliceWorldServices, string.Format("{0} (+{1})", creditsByPoliceWorldServices, creditsBy), creditsPositiveColor);
+            int bonusCredits = Mathf.RoundToInt(GameSettings.creditsByCatching * opponentLevel) * Mathf.Abs((int)playerCar.carClass - 3);
+            int totalCredits = GameSettings.creditsByCatching + bonusCredits;
+            SetCredits(totalCredits, string.Format("{0} (+{1})", totalCredits, bonusCredits), creditsPositiveColor);
 
             police_mode_chase_count++;
             police_mode_won_count++;
@@ -444,9 +444,9 @@ public partial class Gameplay : MonoBehaviour
     {
         MonoBehaviourHelper.SetTimeout(this, () =>
         {
-            int creditsBy = Mathf.RoundToInt(GameSettings.creditsByCatching * opponentLevel) * Mathf.Abs((int)playerCar.carClass - 3);
-            int creditsByPoliceWorldServices = GameSettings.creditsByLose + creditsBy;
-            SetCredits(-creditsByPoliceWorldServices, string.Format("{0} (-{1})", creditsByPoliceWorldServices, creditsBy), creditsNegativeColor);
+            int bonusCredits = Mathf.RoundToInt(GameSettings.creditsByCatching * opponentLevel) * Mathf.Abs((int)playerCar.carClass - 3);
+            int totalCredits = GameSettings.creditsByLose + bonusCredits;
+            SetCredits(-totalCredits, string.Format("{0} (-{1})", totalCredits, bonusCredits), creditsNegativeColor);
 
             police_mode_chase_count++;
             SetCountsText();
@@ -493,14 +493,14 @@ public partial class Gameplay : MonoBehaviour
 
     public void GoldCollectablesGroup_OnPickUp(CollectableGroup group, CollectableItem item)
     {
-        int creditsBy = GameSettings.creditsByCollectableItemGold;
-        SetCredits(creditsBy, string.Format("{0} +{1}", LocalizationHelper.GetTermTranslation("GOLD_COIN", I2.Loc.Localize.TermModification.ToUpperFirst), creditsBy), creditsPositiveColor);
+        int credits = GameSettings.creditsByCollectableItemGold;
+        SetCredits(credits, string.Format("{0} +{1}", LocalizationHelper.GetTermTranslation("GOLD_COIN", I2.Loc.Localize.TermModification.ToUpperFirst), credits), creditsPositiveColor);
     }
 
     public void SilverCollectablesGroup_OnPickUp(CollectableGroup group, CollectableItem item)
     {
-        int creditsBy = GameSettings.creditsByCollectableItemSilver;
-        SetCredits(creditsBy, string.Format("{0} +{1}", LocalizationHelper.GetTermTranslation("SILVER_COIN", I2.Loc.Localize.TermModification.ToUpperFirst), creditsBy), creditsPositiveColor);
+        int credits = GameSettings.creditsByCollectableItemSilver;
+        SetCredits(credits, string.Format("{0} +{1}", LocalizationHelper.GetTermTranslation("SILVER_COIN", I2.Loc.Localize.TermModification.ToUpperFirst), credits), creditsPositiveColor);
     }
 
     /// <summary>

@@ -272,22 +272,22 @@ public partial class Gameplay : MonoBehaviour
 			level = String.Format("{0:0.00}", opponentLevel),
 			won = false
 		};
-		int creditsByPoliceWorldServices;
+		int totalCredits;
 
-		int creditsBy;
+		int bonusCredits;
 		if (result == ThiefModeResult.Escape)
 		{
-			creditsBy = Mathf.RoundToInt(GameSettings.creditsByEscaping * opponentLevel) * Mathf.Abs((int)playerCar.carClass - 3);
-			creditsByPoliceWorldServices = GameSettings.creditsByEscaping + creditsBy;
-			SetCredits(creditsByPoliceWorldServices, string.Format("{0} (+{1})", creditsByPoliceWorldServices, creditsBy), creditsPositiveColor);
+			bonusCredits = Mathf.RoundToInt(GameSettings.creditsByEscaping * opponentLevel) * Mathf.Abs((int)playerCar.carClass - 3);
+			totalCredits = GameSettings.creditsByEscaping + bonusCredits;
+			SetCredits(totalCredits, string.Format("{0} (+{1})", totalCredits, bonusCredits), creditsPositiveColor);
 			policeGameLevel.won = true;
 			thief_mode_won_count++;
 		}
 		else
 		{
-			creditsBy = Mathf.RoundToInt(GameSettings.creditsByLose * opponentLevel) * Mathf.Abs((int)playerCar.carClass - 3);
-			creditsByPoliceWorldServices = GameSettings.creditsByLose + creditsBy;
-			SetCredits(-creditsByPoliceWorldServices, string.Format("{0} (-{1})", creditsByPoliceWorldServices, creditsBy), creditsNegativeColor);
+			bonusCredits = Mathf.RoundToInt(GameSettings.creditsByLose * opponentLevel) * Mathf.Abs((int)playerCar.carClass - 3);
+			totalCredits = GameSettings.creditsByLose + bonusCredits;
+			SetCredits(-totalCredits, string.Format("{0} (-{1})", totalCredits, bonusCredits), creditsNegativeColor);
 		}
 
 		thief_mode_chase_count++;
