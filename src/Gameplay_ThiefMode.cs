@@ -27,7 +27,7 @@ public partial class Gameplay : MonoBehaviour
 		}
 
 		#region Allowed max speed
-		bool handled = false;
+		bool inInfringement = false;
 		if (playerCar.controller.speed > defaultAllowedMaxSpeed)
 		{
 			if (timeToReachAllowedMaxSpeedTimeout == float.MaxValue)
@@ -40,21 +40,21 @@ public partial class Gameplay : MonoBehaviour
 						{
 							timeToReachAllowedMaxSpeedTimeout = Time.time + timeToReachAllowedMaxSpeed;
 						}
-						handled = true;
+						inInfringement = true;
 						break;
 					}
 				}
 			}
 			else
 			{
-				handled = true;
+				inInfringement = true;
 			}
 		}
-		if (!handled)
+		if (!inInfringement)
 		{
 			timeToReachAllowedMaxSpeedTimeout = float.MaxValue;
 		}
-		isInInfregement = handled;
+		isInInfregement = inInfringement;
 
 		if (Time.time > timeToReachAllowedMaxSpeedTimeout)
 		{
