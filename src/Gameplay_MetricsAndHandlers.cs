@@ -42,43 +42,43 @@ public partial class Gameplay : MonoBehaviour
         #endregion Chase Game
 
         #region Earn credits when traveling
-        float km001 = .1f * MathHelper.km2m; //100m Range
+        float range100m = .1f * MathHelper.km2m; //100m Range
 
-        float unit01 = 10 * MathHelper.km2m; //10kms Range
+        float range10km = 10 * MathHelper.km2m; //10kms Range
 
-        float next;
+        float range;
 
         #region 10km logic
         if (next10000m == 0f)
         {
-            next = unit01;
-            float lower10 = Mathf.Ceil(totalDistance / next);
-            next10000m = lower10 * next;
+            range = range10km;
+            float rangeCount = Mathf.Ceil(totalDistance / range);
+            next10000m = rangeCount * range;
         }
         else if (totalDistance > next10000m)
         {
             SetCredits(GameSettings.creditsByEach10Km, string.Format("10km, {0}", GameSettings.creditsByEach10Km), creditsPositiveColor, true);
 
-            next = unit01;
-            float lower10 = Mathf.Ceil(totalDistance / next);
-            next10000m = lower10 * next;
+            range = range10km;
+            float rangeCount = Mathf.Ceil(totalDistance / range);
+            next10000m = rangeCount * range;
         }
         #endregion 10km logic
 
         #region 100m logic
         if (next100m == 0f)
         {
-            next = km001;
-            float lower10 = Mathf.Ceil(totalDistance / next);
-            next100m = lower10 * next;
+            range = range100m;
+            float rangeCount = Mathf.Ceil(totalDistance / range);
+            next100m = rangeCount * range;
         }
         else if (totalDistance > next100m)
         {
             SetCredits(creditsBy100m, null, creditsPositiveColor, false);
 
-            next = km001;
-            float lower10 = Mathf.Ceil(totalDistance / next);
-            next100m = lower10 * next;
+            range = range100m;
+            float rangeCount = Mathf.Ceil(totalDistance / range);
+            next100m = rangeCount * range;
         }
         #endregion 100m logic
 
@@ -190,7 +190,7 @@ public partial class Gameplay : MonoBehaviour
             return;
         }
         Car newClosestPolice = null;
-        float maxDistance = float.MaxValue;
+        float closestSqrDistance = float.MaxValue;
         Vector3 diff;
         foreach (Car car in policeCars)
         {
@@ -203,9 +203,9 @@ public partial class Gameplay : MonoBehaviour
                 continue;
             }
             diff = car.policeAI.target.transform.position - car.transform.position;
-            if (diff.sqrMagnitude < maxDistance)
+            if (diff.sqrMagnitude < closestSqrDistance)
             {
-                maxDistance = diff.sqrMagnitude;
+                closestSqrDistance = diff.sqrMagnitude;
                 newClosestPolice = car;
             }
         }
