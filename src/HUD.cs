@@ -208,8 +208,8 @@ public class HUD : MonoBehaviour
                 }
                 else if (gameplay.thiefModeState == Gameplay.ThiefModeState.Chase)
                 {
-                    // This local shadows the field; the field flips only when Blink returns true.
-                    var policeCapBlue = false;
+                    // policeCapBlue flips only when Blink returns true.
+                    var blinkToggled = false;
 
                     // The fill is reset every frame, so outside escaping the cap is always shown
                     // full.
@@ -223,11 +223,11 @@ public class HUD : MonoBehaviour
                         image.fillAmount = gameplay.remainingToEscapeNormalized;
                     }
                     else if (gameplay.isCatching)
-                        policeCapBlue = CommonHelper.Blink(image, 1f, 0.1f, ref blinkTime);
+                        blinkToggled = CommonHelper.Blink(image, 1f, 0.1f, ref blinkTime);
                     else
-                        policeCapBlue = CommonHelper.Blink(image, 1f, 0.25f, ref blinkTime);
+                        blinkToggled = CommonHelper.Blink(image, 1f, 0.25f, ref blinkTime);
 
-                    if (policeCapBlue)
+                    if (blinkToggled)
                         this.policeCapBlue = !this.policeCapBlue;
                 }
                 break;
