@@ -619,8 +619,7 @@ public class Garage : MonoBehaviour
 
 			// The lambda captures the loop variable i, but it is called straight away by
 			// FirstOrDefault, so it sees the current index.
-			Func<Sprite, bool> fsps = new Func<Sprite, bool>(s => s.name.ToLower() == carSettings[i].name.ToLower());
-			thumbSprite = carsThumbsSprites.FirstOrDefault(fsps);
+			thumbSprite = carsThumbsSprites.FirstOrDefault(s => s.name.ToLower() == carSettings[i].name.ToLower());
 
 			if (!thumbSprite)
 			{
