@@ -309,8 +309,8 @@ public class Garage : MonoBehaviour
     {
 		// Paid unlock; credits are only deducted when GameSettings reports the car as Unlocked
 		// after the call.
-		bool mustShowAd = selectedCarSetting.currentState == Car.GameState.Locked;
-		if (mustShowAd)
+		bool isLocked = selectedCarSetting.currentState == Car.GameState.Locked;
+		if (isLocked)
 		{
 			int credits = PlayerPrefsObject.credits();
 			if (credits >= selectedCarSetting.credits)
@@ -335,8 +335,8 @@ public class Garage : MonoBehaviour
 
 	void UnlockByGifts(bool isRewardedVideo)
     {
-		bool mustShowAd = selectedCarSetting.currentState == Car.GameState.Locked;
-		if (mustShowAd)
+		bool isLocked = selectedCarSetting.currentState == Car.GameState.Locked;
+		if (isLocked)
 		{			
 			selectedCarSetting = GameSettings.UnlockCar(selectedCarSetting.name);
 			if (selectedCarSetting.currentState == Car.GameState.Unlocked)
@@ -390,7 +390,7 @@ public class Garage : MonoBehaviour
         SetShareGiftCarSettings(currCredits);
 		UpdateGarageCarouselItem();
 
-        bool mustShowAd = selectedCarSetting.currentState == Car.GameState.Locked;
+        bool isLocked = selectedCarSetting.currentState == Car.GameState.Locked;
         // The name is inverted: it is false exactly when the selected car is the video gift car,
         // and that false value is what shows the video unlock button below.
         mustShowGiftButton = rewardedVideoGiftCarSetting == null || rewardedVideoGiftCarSetting.name != selectedCarSetting.name;
@@ -409,7 +409,7 @@ public class Garage : MonoBehaviour
             GameObjectHelper.Activate(giftRateUsButton, true);
         }
 
-        if (mustShowAd)
+        if (isLocked)
         {
             if (currCredits >= selectedCarSetting.credits)
             {
@@ -431,7 +431,7 @@ public class Garage : MonoBehaviour
             }
         }
 
-		if (mustShowAd)
+		if (isLocked)
 		{
 			carCredits.text = string.Format("{0}", selectedCarSetting.credits.ToString("N0", LocalizationHelper.cultureInfo));
 			testCarButton.interactable = true;
