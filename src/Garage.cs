@@ -702,7 +702,7 @@ public class Garage : MonoBehaviour
 			return;
 
 		int currCredits = PlayerPrefsObject.credits();
-		bool shareCarSelectedCarSetting = false;
+		bool shareGiftCarSeen = false;
 
 		for (int i = 0; i < garageItems.Count; i++)
 		{
@@ -720,9 +720,9 @@ public class Garage : MonoBehaviour
 
 			// Once any share gift car has been seen, video gift markers on later items are
 			// suppressed.
-			if (isShareGift && !shareCarSelectedCarSetting)
+			if (isShareGift && !shareGiftCarSeen)
 			{
-				shareCarSelectedCarSetting = true;
+				shareGiftCarSeen = true;
 			}
 
 			// se o carro selecionado próprio for bloqueado, então volto a selecionar outro carro
@@ -733,7 +733,7 @@ public class Garage : MonoBehaviour
 				PlayerPrefsObject.selectedPoliceCar(string.Empty);
 			}
 
-			garageItems[i].SetIndicators(state, canUnlock, isVideoGift && !shareCarSelectedCarSetting, isShareGift);
+			garageItems[i].SetIndicators(state, canUnlock, isVideoGift && !shareGiftCarSeen, isShareGift);
 		}
 	}
 
