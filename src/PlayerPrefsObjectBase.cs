@@ -22,7 +22,6 @@ public abstract class PlayerPrefsObjectBase<T> where T : PlayerPrefsObject, new(
     {
         get
         {
-            T instance = PlayerPrefsObjectBase<T>.instance;
             return instance.GetFormattedPrefix();
         }
     }
