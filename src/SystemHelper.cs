@@ -12,8 +12,8 @@ public static class SystemHelper
     public static string deviceId
     {
         get{
-            using (AndroidJavaObject clsBuild = new AndroidJavaObject("android.telephony.TelephonyManager"))
-            return clsBuild.Call<string>("getDeviceId");
+            using (AndroidJavaObject telephonyManager = new AndroidJavaObject("android.telephony.TelephonyManager"))
+            return telephonyManager.Call<string>("getDeviceId");
         }
     }
     public static T[] GetValues<T>()
