@@ -79,11 +79,11 @@ public class GameManager : MonoBehaviour
         {
             // In multiplayer the pause cannot last: the game resumes by itself after 15 real
             // seconds.
-            pauseRoutine = StartCoroutine(ShowVideo());
+            pauseRoutine = StartCoroutine(AutoResume());
         }
     }
 
-    IEnumerator ShowVideo()
+    IEnumerator AutoResume()
     {
         // Realtime wait, since scaled time is frozen while paused.
         yield return new WaitForSecondsRealtime(15f);
