@@ -171,12 +171,9 @@ public class DalnomexNavMeshAgent : MonoBehaviour
 	public virtual bool SetDestination(Vector3 target)
 	{
 		bool flag = true;
-		bool flag2 = target != Vector3.zero;
-		if (flag2)
+		if (target != Vector3.zero)
 		{
-			bool flag3 = this.agent.SetDestination(target);
-			bool flag4 = flag3;
-			if (flag4)
+			if (this.agent.SetDestination(target))
 			{
 				flag = true;
 			}
@@ -185,8 +182,7 @@ public class DalnomexNavMeshAgent : MonoBehaviour
 				flag = false;
 			}
 		}
-		bool flag5 = flag;
-		if (flag5)
+		if (flag)
 		{
 			this.path.NavMeshPathToPath(this.agent.path);
 		}
@@ -219,8 +215,7 @@ public class DalnomexNavMeshAgent : MonoBehaviour
 	{
 		NavMeshHit navMeshHit;
 		bool flag = this.agent.Raycast(targetPosition, out navMeshHit);
-		bool flag2 = flag;
-		if (flag2)
+		if (flag)
 		{
 			point = navMeshHit.position;
 		}
@@ -235,8 +230,7 @@ public class DalnomexNavMeshAgent : MonoBehaviour
 	{
 		NavMeshHit navMeshHit;
 		bool flag = NavMesh.SamplePosition(sourcePosition, out navMeshHit, maxDistance, areaMask);
-		bool flag2 = flag;
-		if (flag2)
+		if (flag)
 		{
 			point = navMeshHit.position;
 		}
