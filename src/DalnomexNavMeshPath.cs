@@ -26,8 +26,7 @@ public class DalnomexNavMeshPath
 	public virtual void AddCorner(Vector3 corner)
 	{
 		this.corners.Add(corner);
-		bool flag = this.corners.Count > 1;
-		if (flag)
+		if (this.corners.Count > 1)
 		{
 			// Adds only the new segment, e.g. corners (0,0,0),(3,4,0) give length 5.
 			this.length += (this.corners[this.corners.Count - 2] - this.corners[this.corners.Count - 1]).magnitude;
@@ -44,8 +43,7 @@ public class DalnomexNavMeshPath
 	public virtual void InsertCorner(int index, Vector3 corner)
 	{
 		this.corners.Insert(index, corner);
-		bool flag = this.corners.Count > 1;
-		if (flag)
+		if (this.corners.Count > 1)
 		{
 			this.length = 0f;
 			for (int i = 1; i < this.corners.Count; i++)
@@ -76,8 +74,7 @@ public class DalnomexNavMeshPath
 			foreach (Vector3 item in navMeshPath.corners)
 			{
 				this.corners.Add(item);
-				bool flag2 = this.corners.Count > 1;
-				if (flag2)
+				if (this.corners.Count > 1)
 				{
 					this.length += (this.corners[this.corners.Count - 2] - this.corners[this.corners.Count - 1]).magnitude;
 				}
