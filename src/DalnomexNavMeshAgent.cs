@@ -170,23 +170,23 @@ public class DalnomexNavMeshAgent : MonoBehaviour
 	/// </summary>
 	public virtual bool SetDestination(Vector3 target)
 	{
-		bool flag = true;
+		bool accepted = true;
 		if (target != Vector3.zero)
 		{
 			if (this.agent.SetDestination(target))
 			{
-				flag = true;
+				accepted = true;
 			}
 			else
 			{
-				flag = false;
+				accepted = false;
 			}
 		}
-		if (flag)
+		if (accepted)
 		{
 			this.path.NavMeshPathToPath(this.agent.path);
 		}
-		return flag;
+		return accepted;
 	}
 
 	public virtual void Pause()
@@ -214,8 +214,8 @@ public class DalnomexNavMeshAgent : MonoBehaviour
 	public virtual bool Raycast(Vector3 targetPosition, out Vector3 point)
 	{
 		NavMeshHit navMeshHit;
-		bool flag = this.agent.Raycast(targetPosition, out navMeshHit);
-		if (flag)
+		bool hit = this.agent.Raycast(targetPosition, out navMeshHit);
+		if (hit)
 		{
 			point = navMeshHit.position;
 		}
@@ -223,14 +223,14 @@ public class DalnomexNavMeshAgent : MonoBehaviour
 		{
 			point = Vector3.zero;
 		}
-		return flag;
+		return hit;
 	}
 
 	public virtual bool Sample(Vector3 sourcePosition, float maxDistance, int areaMask, out Vector3 point)
 	{
 		NavMeshHit navMeshHit;
-		bool flag = NavMesh.SamplePosition(sourcePosition, out navMeshHit, maxDistance, areaMask);
-		if (flag)
+		bool found = NavMesh.SamplePosition(sourcePosition, out navMeshHit, maxDistance, areaMask);
+		if (found)
 		{
 			point = navMeshHit.position;
 		}
@@ -238,6 +238,6 @@ public class DalnomexNavMeshAgent : MonoBehaviour
 		{
 			point = Vector3.zero;
 		}
-		return flag;
+		return found;
 	}
 }
