@@ -67,13 +67,13 @@ public class DalnomexNavMeshPath
 	{
 		this.Clear();
 		// Paths with fewer than two corners leave this path empty, with a length of 0.
-		bool flag = navMeshPath == null || navMeshPath.corners == null || navMeshPath.corners.Length < 2;
-		if (!flag)
+		bool tooFewCorners = navMeshPath == null || navMeshPath.corners == null || navMeshPath.corners.Length < 2;
+		if (!tooFewCorners)
 		{
 			this.length = 0f;
-			foreach (Vector3 item in navMeshPath.corners)
+			foreach (Vector3 corner in navMeshPath.corners)
 			{
-				this.corners.Add(item);
+				this.corners.Add(corner);
 				if (this.corners.Count > 1)
 				{
 					this.length += (this.corners[this.corners.Count - 2] - this.corners[this.corners.Count - 1]).magnitude;
