@@ -109,10 +109,10 @@ public class SimpleOcclusionCulling : MonoBehaviour
 
 		protected virtual void Culling(MeshRenderer renderer, Bounds bounds)
 		{
-				// isVisible is true when the renderer lies outside the collider volume. Such
+				// isOutside is true when the renderer lies outside the collider volume. Such
 				// renderers are disabled and are enabled again once they intersect it.
-				bool isVisible = !bounds.Intersects(renderer.bounds);
-				if (isVisible && renderer.enabled) {
+				bool isOutside = !bounds.Intersects(renderer.bounds);
+				if (isOutside && renderer.enabled) {
 						renderer.enabled = false;
 
 						// Sleep rigidbodies while there is not being rendered to economize performance
@@ -123,7 +123,7 @@ public class SimpleOcclusionCulling : MonoBehaviour
 								rigidbody.Sleep();
 						}
 				}
-				else if (!isVisible && !renderer.enabled) {
+				else if (!isOutside && !renderer.enabled) {
 						renderer.enabled = true;
 				}
 		}
