@@ -27,7 +27,7 @@ public abstract class MonoBehaviourSingleton<T> : MonoBehaviour where T : MonoBe
                 if (forceInstanciate)
                 {
                     GameObject manager = new GameObject();
-                    _instance = manager.AddComponent<T>() as T;
+                    _instance = manager.AddComponent<T>();
                     manager.name = typeof(T).ToString();
                     manager.transform.SetAsLastSibling();
                 }
