@@ -414,7 +414,7 @@ public partial class Gameplay : MonoBehaviour
     {
         MonoBehaviourHelper.SetTimeout(this, () =>
         {
-            int bonusCredits = Mathf.RoundToInt(GameSettings.creditsByCatching * opponentLevel) * Mathf.Abs((int)playerCar.carClass - 3);
+            int bonusCredits = Mathf.RoundToInt(GameSettings.creditsByCatching * opponentLevel) * Mathf.Abs((int)playerCar.carClass - (int)Car.CarClass.C);
             int totalCredits = GameSettings.creditsByCatching + bonusCredits;
             SetCredits(totalCredits, string.Format("{0} (+{1})", totalCredits, bonusCredits), creditsPositiveColor);
 
@@ -444,7 +444,7 @@ public partial class Gameplay : MonoBehaviour
     {
         MonoBehaviourHelper.SetTimeout(this, () =>
         {
-            int bonusCredits = Mathf.RoundToInt(GameSettings.creditsByCatching * opponentLevel) * Mathf.Abs((int)playerCar.carClass - 3);
+            int bonusCredits = Mathf.RoundToInt(GameSettings.creditsByCatching * opponentLevel) * Mathf.Abs((int)playerCar.carClass - (int)Car.CarClass.C);
             int totalCredits = GameSettings.creditsByLose + bonusCredits;
             SetCredits(-totalCredits, string.Format("{0} (-{1})", totalCredits, bonusCredits), creditsNegativeColor);
 

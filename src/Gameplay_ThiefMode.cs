@@ -277,7 +277,7 @@ public partial class Gameplay : MonoBehaviour
 		int bonusCredits;
 		if (result == ThiefModeResult.Escape)
 		{
-			bonusCredits = Mathf.RoundToInt(GameSettings.creditsByEscaping * opponentLevel) * Mathf.Abs((int)playerCar.carClass - 3);
+			bonusCredits = Mathf.RoundToInt(GameSettings.creditsByEscaping * opponentLevel) * Mathf.Abs((int)playerCar.carClass - (int)Car.CarClass.C);
 			totalCredits = GameSettings.creditsByEscaping + bonusCredits;
 			SetCredits(totalCredits, string.Format("{0} (+{1})", totalCredits, bonusCredits), creditsPositiveColor);
 			policeGameLevel.won = true;
@@ -285,7 +285,7 @@ public partial class Gameplay : MonoBehaviour
 		}
 		else
 		{
-			bonusCredits = Mathf.RoundToInt(GameSettings.creditsByLose * opponentLevel) * Mathf.Abs((int)playerCar.carClass - 3);
+			bonusCredits = Mathf.RoundToInt(GameSettings.creditsByLose * opponentLevel) * Mathf.Abs((int)playerCar.carClass - (int)Car.CarClass.C);
 			totalCredits = GameSettings.creditsByLose + bonusCredits;
 			SetCredits(-totalCredits, string.Format("{0} (-{1})", totalCredits, bonusCredits), creditsNegativeColor);
 		}
