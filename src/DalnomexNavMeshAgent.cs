@@ -173,14 +173,7 @@ public class DalnomexNavMeshAgent : MonoBehaviour
 		bool accepted = true;
 		if (target != Vector3.zero)
 		{
-			if (this.agent.SetDestination(target))
-			{
-				accepted = true;
-			}
-			else
-			{
-				accepted = false;
-			}
+			accepted = this.agent.SetDestination(target);
 		}
 		if (accepted)
 		{
